@@ -1,0 +1,177 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+using System.IO.Pipes;
+using qualelia.CaptureCAM.Utility;
+using Ionic.Zip;
+using System.Xml;
+using Microsoft.Win32;
+
+namespace qualelia.evriZa
+{
+    internal static class RemoteServerCollector
+    {
+        public static void Collect (string writeHandle)
+        {
+            string error = string.Empty;
+            string serverFileName = string.Empty;
+            string errorMessage = string.Empty;
+
+            bool bOK = CreateSupportFile(out serverFileName, out errorMessage);
+
+            using (AnonymousPipeClientStream pipe = new AnonymousPipeClientStream(System.IO.Pipes.PipeDirection.Out, writeHandle))
+            {
+                using (StreamWriter output = new StreamWriter(pipe))
+                {
+                    if (bOK)
+                        output.Write("FILE:" + serverFileName);
+                    else
+                        output.Write("ERROR:" + errorMessage);
+
+                    pipe.WaitForPipeDrain();
+                }
+            }
+        }
+
+        private static bool CreateSupportFile(out string fileName, out string errorMessage)
+        {
+            fileName = string.Empty;
+            errorMessage = string.Empty;
+
+            CollectorFactory factory = new CollectorFactory();
+
+            DateTime dt = DateTime.Now;
+            string fileNameTemp = Path.Combine(SupportPath.GetTempPath(), "qualeliaCCServerSupport_" + System.Environment.MachineName + string.Format("_{0}{1:D2}{2:D2}_{3:D2}{4:D2}{5:D2}", dt.Year, dt.Month, dt.Day, dt.Hour, dt.Minute, dt.Second) + ".zip");
+
+            ZipFile zip = null;
+            MemoryStream twinCATReadStream = null;
+
+            SupportLogger reporter = new SupportLogger();
+            Stream reportStream = null;
+
+            try
+            {
+                reporter.Open();
+
+                if (!Directory.Exists(SupportPath.GetTempPath()))
+                    Directory.CreateDirectory(SupportPath.GetTempPath());
+
+                zip = new ZipFile(fileNameTemp);
+                zip.CompressionLevel = Ionic.Zlib.CompressionLevel.BestCompression;
+                zip.UseZip64WhenSaving = Zip64Option.Never;
+
+                if (zip.Count > 0)
+                {
+                    ZipEntry[] entries = new ZipEntry[zip.Count];
+                    zip.Entries.CopyTo(entries, 0);
+                    zip.RemoveEntries(entries);
+                }
+
+                twinCATReadStream = new MemoryStream();
+                XmlWriterSettings settings = new XmlWriterSettings();
+                settings.Indent = true;
+                settings.IndentChars = "    ";
+                settings.CloseOutput = false;
+                using (XmlWriter xmlWriter = XmlWriter.Create(twinCATReadStream, settings))
+                {
+                    Helpers.GetSystemInformation(xmlWriter);
+                    xmlWriter.Flush();
+                    xmlWriter.Close();
+                }
+
+                twinCATReadStream.Flush();
+                twinCATReadStream.Seek(0, SeekOrigin.Begin);
+                zip.AddEntry("SystemInformation.xml", twinCATReadStream);
+
+                InstallDirData clientDir = Paths.CCamInstallDir;
+
+                string baseDir = clientDir.GetServerPath("Log");
+                string zipDir = "Server";
+
+                zip.AddDirectory(baseDir, zipDir + "\\" + "Log");
+                zip.AddDirectory(clientDir.GetServerPath("MEMDIAG"), zipDir + "\\" + "MEMDIAG");
+                zip.AddFile(clientDir.GetServerPath("currentconfig.xml"), zipDir);
+                zip.AddDirectory(clientDir.GetServerPath("Backup"), zipDir + "\\" + "Backup");
+
+                string[] indexes = Helpers.GetIndexesPathsfromConfig(clientDir.GetServerPath("currentconfig.xml"));
+
+                string indexDatFile = "index.dat";
+                foreach (string dir in indexes)
+                {
+                    try
+                    {
+                        DirectoryInfo info = new DirectoryInfo(dir);
+                        if (info.Exists)
+                        {
+                            string file = Path.Combine(dir, indexDatFile);
+                            zip.AddFile(file, zipDir + file.Substring(info.Parent.FullName.Length, file.Length - info.Parent.FullName.Length - (indexDatFile.Length + 1)));
+                        }
+                    }
+                    catch (Exception)
+                    {
+                    }
+                }
+
+                foreach (string file in Helpers.GetScreenCamFiles(clientDir.GetServerPath("currentconfig.xml"), factory, reporter))
+                {
+                    try
+                    {
+                        if (File.Exists(file))
+                            zip.AddFile(file, zipDir);
+                    }
+                    catch (Exception)
+                    {
+                    }
+                }
+
+                zipDir = "Encoder";
+                foreach (string file in Helpers.GetGigEDCFPaths(clientDir.GetServerPath("currentconfig.xml")))
+                {
+                    try
+                    {
+                        if (File.Exists(file))
+                            zip.AddFile(file, zipDir);
+                    }
+                    catch (Exception)
+                    {
+                    }
+                }
+
+                reportStream = reporter.GenerateStream();
+                reportStream.Seek(0, SeekOrigin.Begin);
+                zip.AddEntry("GenerationReport.txt", reportStream);
+
+                zip.Save();
+
+                fileName = fileNameTemp;
+                return true;
+            }
+            catch (Exception ex)
+            {
+                errorMessage = string.Format(Properties.Resources.Server_Err_General, System.Environment.MachineName, ex.Message);
+                return false;
+            }
+            finally
+            {
+                if (twinCATReadStream != null)
+                {
+                    twinCATReadStream.Close();
+                    twinCATReadStream.Dispose();
+                }
+
+                if (reportStream != null)
+                {
+                    reportStream.Close();
+                    reportStream.Dispose();
+                }
+
+                if (zip != null)
+                    zip.Dispose();
+
+                reporter.Close();
+                factory.Dispose();
+            }
+        }
+    }
+}

@@ -1,0 +1,25 @@
+using System.ComponentModel;
+
+namespace qualelia.CaptureCAM.Utility
+{
+    public class BasePanelControl : System.Windows.Forms.Panel, INotifyPropertyChanged
+    {
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        public void RaisePropertyChanged(string propname)
+        {
+            var handler = PropertyChanged;
+            if (handler != null)
+            {
+                if (this.InvokeRequired)
+                {
+                    // Handlers run on the UI thread because bound controls may only be touched
+                    // there; Invoke blocks until they return.
+                    this.Invoke(handler, new object[] { this, new PropertyChangedEventArgs(propname) });
+                }
+                else
+                    handler(this, new PropertyChangedEventArgs(propname));
+            }
+        }
+    }
+}
