@@ -66,7 +66,7 @@ namespace qualelia.CaptureCAM.Utility
                     if (maxPages / orgMaxPages >= 3)
                     {
                         maxPages = maxPages + maxPages;
-                        Logging.qualeliaLogger.LogFormat(Logging.Level.Info, "Maximum allowed pages increased: original value: {0}, new value: {1}", orgMaxPages, maxPages);
+                        qualelia.Logging.qualeliaLogger.LogFormat(qualelia.Logging.Level.Info, "Maximum allowed pages increased: original value: {0}, new value: {1}", orgMaxPages, maxPages);
                     }
                     else
                     {
