@@ -529,7 +529,7 @@ namespace qualelia.CaptureCAM.Utility
                     if (serviceStopStartRequired)
                     {
                         bWithErrorCode = true;
-                        throw new Exception("OpenSCManager failed");
+                        throw new Exception("OpenService (SERVICE_QUERY_STATUS | SERVICE_STOP | SERVICE_START) failed");
                     }
                     else
                     {

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using qualelia.CaptureCAM.Utility.Domain;
 namespace qualelia.CaptureCAM.Utility.Controls
 {
     /// <summary>

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using qualelia.CaptureCAM.Utility.Domain;
 
 namespace qualelia.CaptureCAM.Utility.Controls
 {

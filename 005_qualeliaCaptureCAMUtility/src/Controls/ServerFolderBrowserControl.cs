@@ -227,9 +227,7 @@ namespace qualelia.CaptureCAM.Utility.Controls
             this.colLocation.Name = "colLocation";
             this.colLocation.OptionsColumn.AllowEdit = false;
             this.colLocation.OptionsColumn.ReadOnly = true;
-            // This second assignment replaces the caption set just above, so the location column
-            // ends up showing the path column caption.
-            this.colLocation.Caption = qualelia.CaptureCAM.Utility.Properties.Resources.BrowseControl_PathTreeColumn;
+            this.colPath.Caption = qualelia.CaptureCAM.Utility.Properties.Resources.BrowseControl_PathTreeColumn;
             this.colLocation.MinWidth = 34;
             this.colLocation.Visible = true;
             this.colLocation.VisibleIndex = 0;

@@ -153,7 +153,7 @@ namespace qualelia.CaptureCAM.Utility.Forms
 
         /// <summary>
         /// An empty okText hides OK, and an empty cancelText hides Cancel. In both cases, the width
-        /// of the cancel item is added to the empty space before the buttons.
+        /// of the hidden item is added to the empty space before the buttons.
         /// </summary>
         private void InitButtons(string okText, string cancelText)
         {
@@ -161,7 +161,7 @@ namespace qualelia.CaptureCAM.Utility.Forms
             {
                 layoutItemOk.ContentVisible = false;
                 // - extra voegen aan breedte naar rechts
-                int iSize = layoutItemCancel.Width;
+                int iSize = layoutItemOk.Width;
                 emptySpace.Width += iSize;
             }
             else

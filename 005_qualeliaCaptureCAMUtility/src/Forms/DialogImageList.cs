@@ -22,7 +22,7 @@ namespace qualelia.CaptureCAM.Utility.Forms
             /// Values are indexes into the image strip, so order must match the left-to-right order
             /// of icons in the resource.
             /// </summary>
-            Info = 0,
+            Information = 0,
             Question = 1,
             Warning = 2,
             Error = 3
