@@ -5,7 +5,6 @@ using System.Xml;
 using qualelia.Client.View;
 using System.Collections.Generic;
 using System.ComponentModel;
-using qualelia.Icons;
 
 namespace qualelia.View.Utility
 {

@@ -1,5 +1,6 @@
 using System.Drawing;
 using System.Windows.Forms;
+using qualelia.Client.View;
 
 namespace qualelia.View.Utility
 {

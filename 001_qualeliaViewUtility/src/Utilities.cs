@@ -1,7 +1,7 @@
 using System;
 using System.Xml.Serialization;
 
-namespace qualelia.View.Utility
+namespace qualelia.View.Utility.Enums
 {
     public enum CLDefaultType
     {

@@ -10,7 +10,7 @@ public class SettingsBinder
 {
 
 private readonly IViewHost3 viewHost3;
-private readonly Dictionary<string, qualelia.View.Utility.SettingSupport.SettingBinders.ControlWrapper> boundControls = new Dictionary<string, qualelia.View.Utility.SettingSupport.SettingBinders.ControlWrapper>();
+private readonly Dictionary<string, qualelia.View.Utility.SettingSupport.SettingBinders.ControlWrappers.ControlWrapper> boundControls = new Dictionary<string, qualelia.View.Utility.SettingSupport.SettingBinders.ControlWrappers.ControlWrapper>();
 
 /// <summary>
 /// Initializes a new instance of the <see cref="SettingsBinder"/> class.
@@ -30,7 +30,7 @@ this.viewHost3 = viewHost3;
 /// <returns></returns>
 public System.Windows.Forms.Control BindAndReplaceGenericEditor(System.Windows.Forms.Control control, Type editType, string settingName)
 {
-qualelia.View.Utility.SettingSupport.SettingBinders.ControlWrapper wrapper = this.ReplaceWithDefaultControl(control, editType);
+qualelia.View.Utility.SettingSupport.SettingBinders.ControlWrappers.ControlWrapper wrapper = this.ReplaceWithDefaultControl(control, editType);
 // A second bind under the same setting name replaces the earlier wrapper, so only the last editor
 // is loaded and saved.
 this.boundControls[settingName] = wrapper;
@@ -50,7 +50,7 @@ settings.VisitAll(visitor);
 
 foreach (string name in this.boundControls.Keys)
 {
-qualelia.View.Utility.SettingSupport.SettingBinders.ControlWrapper editor = this.boundControls[name];
+qualelia.View.Utility.SettingSupport.SettingBinders.ControlWrappers.ControlWrapper editor = this.boundControls[name];
 
 object obj;
 if (visitor.Settings.TryGetValue(name, out obj))
@@ -89,9 +89,9 @@ settings.VisitAll(new qualelia.View.Utility.SettingSupport.Detail.SaveVisitor(di
 /// <param name="ctrl">The control.</param>
 /// <param name="editType">Type of the edit.</param>
 /// <returns></returns>
-private qualelia.View.Utility.SettingSupport.SettingBinders.ControlWrapper ReplaceWithDefaultControl(System.Windows.Forms.Control ctrl, System.Type editType)
+private qualelia.View.Utility.SettingSupport.SettingBinders.ControlWrappers.ControlWrapper ReplaceWithDefaultControl(System.Windows.Forms.Control ctrl, System.Type editType)
 {
-qualelia.View.Utility.SettingSupport.SettingBinders.ControlWrapper nc =
+qualelia.View.Utility.SettingSupport.SettingBinders.ControlWrappers.ControlWrapper nc =
 qualelia.View.Utility.SettingSupport.SettingBinders.ControlRegistry.GetControlForType(this.viewHost3, editType);
 
 // The new editor takes over the placeholder's layout and tab order so the dialog looks and tabs
