@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Globalization;
 using System.Windows.Forms;
 using System.Xml;
 using qualelia.Client.Data;
@@ -56,12 +57,24 @@ namespace qualelia.Client.View
         void RemoveExternalViews(IView[] views);
     }
 
+    /// <summary>Translations of user strings: per culture code, a text for each key.</summary>
     public interface IUserStringDictionary
     {
+        ISet<string> GetKeys();
+        List<string> GetCultureCodes();
+        /// <summary>The text of the key in the current UI culture; the key itself when there is none.</summary>
+        string GetString(string key);
+        string GetString(string cultureCode, string key);
+        string FindKeyForString(string text);
+        void UpdateString(string cultureCode, string key, string text);
+        void RemoveString(string cultureCode, string key);
+        void AddCulture(string cultureCode, string fallbackCultureCode);
+        void RemoveCulture(string cultureCode);
     }
 
     public interface ILanguageManager
     {
+        IEnumerable<CultureInfo> GetMostCommonCultures();
     }
 
     #endregion
