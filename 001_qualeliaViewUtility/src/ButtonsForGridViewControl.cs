@@ -304,7 +304,7 @@ namespace qualelia.View.Utility
             gridView.Focus();
 
             if (newSelectedRowHandles.Count > 0)
-                gridView.MakeRowVisible(newSelectedRowHandles[0], false);
+                gridView.MakeRowVisible(gridView.GetRowHandle(newSelectedRowHandles[0]), false);
         }
         #endregion Move Up/Down
 
@@ -327,9 +327,10 @@ namespace qualelia.View.Utility
 
                 if (!CanDelete()) return;
 
-                // Handles are removed highest first so that each RemoveAt does not shift the
-                // indexes of rows still waiting to be removed. For example, handles {1, 3} become
+                // Data-source indexes are removed highest first so that each RemoveAt does not shift
+                // the indexes of rows still waiting to be removed. For example, {1, 3} become
                 // {3, 1}; removing 1 first would turn the old row 3 into row 2.
+                selectedRowHandles = Array.ConvertAll(selectedRowHandles, gridView.GetDataSourceRowIndex);
                 Array.Sort(selectedRowHandles);
                 Array.Reverse(selectedRowHandles); // reverse so we delete from the bottom to the top
 

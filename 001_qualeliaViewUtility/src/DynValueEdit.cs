@@ -643,8 +643,9 @@ namespace qualelia.View.Utility
             if (oldvalue != dynamicValue.DefaultValue)
               OnValueChanged(oldvalue.ToString(), m_editbox.Text);
           }
-          else if (double.TryParse(m_editbox.Text, out dynamicValue.DefaultValue))
+          else if (double.TryParse(m_editbox.Text, out double parsed))
           {
+            dynamicValue.DefaultValue = parsed;
             channelId = staticValueId;
             dynamicValue.SetStatic(dynamicValue.DefaultValue);
             displayImage = Icons.Gui.All.Images.CheckmarkGreen(16);
@@ -732,7 +733,10 @@ namespace qualelia.View.Utility
         {
           var dynSettings = dynamicValue as DynValueTextSettings;
           if (dynSettings == null)
+          {
+            ignoreTextChanges = false;
             return;
+          }
           dynSettings.SetStatic(dynSettings.DefaultText);
           Value = dynSettings.DefaultText;
         }

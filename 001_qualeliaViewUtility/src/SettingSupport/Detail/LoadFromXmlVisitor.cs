@@ -146,9 +146,11 @@ namespace qualelia.View.Utility.SettingSupport.Detail
 			XmlNode element = xmlIn[key];
 			if (element != null)
 			{
-				// A fresh instance is built on the old default value, so loading does not change
-				// the object the caller held before.
-				dynValueSettings = new DynValueSettings(dynValueSettings.DefaultValue);
+				// A fresh instance of the same kind is built on the old defaults, so loading does not
+				// change the object the caller held before.
+				dynValueSettings = dynValueSettings is DynValueTextSettings textSettings
+					? new DynValueTextSettings(textSettings.DefaultValue, textSettings.DefaultText)
+					: new DynValueSettings(dynValueSettings.DefaultValue);
 				dynValueSettings.LoadFromXml(element);
 			}
 		}

@@ -453,10 +453,9 @@ namespace qualelia.View.Utility.UserStrings.UI
                 return true;
             }
 
-            // This reads the dictionary's own culture list, which is only written in
-            // ConfirmChanges, and compares it position by position with the snapshot taken at
+            // Compares the edited culture list position by position with the snapshot taken at
             // load.
-            List<string> cultureCodes = this.userStringDictionary.GetCultureCodes();
+            List<string> cultureCodes = this.cultureCodes;
             if (this.firstCultureCodes == null)
             {
                 return true;
