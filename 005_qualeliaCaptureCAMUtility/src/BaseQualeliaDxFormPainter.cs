@@ -76,11 +76,8 @@ namespace qualelia.CaptureCAM.Utility
             DrawBorder(cache, doubleBuffer,
                         RibbonSkins.SkinFormFrameRight, new Rectangle(FrameRight.X, FrameRight.Y, FrameRight.Width - 1, FrameRight.Height));
 
-            // The bottom strip takes its Y, width and height from the right frame rectangle, with
-            // only its X from the bottom one; changing either side moves where the white strip
-            // lands.
             DrawBorder(cache, doubleBuffer,
-                        RibbonSkins.SkinFormFrameBottom, new Rectangle(FrameBottom.X + 1, FrameRight.Y, FrameRight.Width - 2, FrameRight.Height - 1));
+                        RibbonSkins.SkinFormFrameBottom, new Rectangle(FrameBottom.X + 1, FrameBottom.Y, FrameBottom.Width - 2, FrameBottom.Height - 1));
         }
 
         /// <summary>

@@ -40,7 +40,8 @@ namespace qualelia.CaptureCAM.Utility
         public enum Skins
         {
             Default = 0,
-            Office2013 = 1
+            Office2013 = 1,
+            Riddle = 2
         }
 
         /// <summary>

@@ -71,7 +71,6 @@ namespace qualelia.CaptureCAM.Utility.Controls
                     
                     // change captionRect so Caption starts 2p to the right of the image
                     int offset = imgWidth + (ImageMargin*2);
-                    captionRect.Width = captionRect.Width + offset;
                     Rect = new Rectangle(captionRect.X + offset, captionRect.Y, captionRect.Width, captionRect.Height);
 
                 }
