@@ -1,7 +1,8 @@
 // Stand-in for the DevExpress WinForms suite (not served by any registry here): the bar manager
 // with its controller, bar items and links, and the pop-up menus it shows (raising BeforePopup
 // first, so a handler can change the items or cancel), plus the StringId names of text-edit menu
-// commands and the SvgImage type bar items can hold.
+// commands and the SvgImage type bar items can hold (and the Alerter and DXErrorProvider namespaces
+// the library imports).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -22,6 +23,13 @@ namespace DevExpress.Utils.Svg
 namespace DevExpress.XtraBars.Alerter
 {
     internal static class AlerterNamespace
+    {
+    }
+}
+
+namespace DevExpress.XtraEditors.DXErrorProvider
+{
+    internal static class DXErrorProviderNamespace
     {
     }
 }
