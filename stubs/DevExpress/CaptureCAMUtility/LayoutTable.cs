@@ -53,11 +53,17 @@ namespace DevExpress.XtraLayout
 
     public partial class LayoutControl
     {
+        private bool useLocalBindingContext;
+
         /// <summary>Binding context of its own, so the controls inside bind apart from the form's.</summary>
         public bool UseLocalBindingContext
         {
-            get { return BindingContext != null && Parent != null && BindingContext != Parent.BindingContext; }
-            set { BindingContext = value ? new BindingContext() : null; }
+            get { return useLocalBindingContext; }
+            set
+            {
+                useLocalBindingContext = value;
+                BindingContext = value ? new BindingContext() : null;
+            }
         }
 
         /// <summary>The image collection the items' ImageIndex points into.</summary>
