@@ -82,8 +82,9 @@ namespace DevExpress.XtraEditors.ViewInfo
             CheckInfo.Caption = edit.Properties.Caption;
             CheckInfo.Appearance = PaintAppearance;
             CheckInfo.GlyphRect = new Rectangle(bounds.X + 1, bounds.Y + (bounds.Height - GlyphSize) / 2, GlyphSize, GlyphSize);
-            CheckInfo.CaptionRect = new Rectangle(CheckInfo.GlyphRect.Right + 3, bounds.Y,
-                Math.Max(0, bounds.Right - CheckInfo.GlyphRect.Right - 3), bounds.Height);
+            int textHeight = TextRenderer.MeasureText("Wg", PaintAppearance.GetFont()).Height;
+            CheckInfo.CaptionRect = new Rectangle(CheckInfo.GlyphRect.Right + 3, bounds.Y + (bounds.Height - textHeight) / 2,
+                Math.Max(0, bounds.Right - CheckInfo.GlyphRect.Right - 3), textHeight);
             AllowDrawFocusRect = edit.Focused;
         }
     }

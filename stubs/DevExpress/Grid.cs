@@ -1061,7 +1061,10 @@ namespace DevExpress.XtraGrid.Views.Grid
             if (handler == null || e.RowIndex < 0 || e.ColumnIndex < 0)
                 return;
             RowCellCustomDrawEventArgs args = new RowCellCustomDrawEventArgs(e, e.RowIndex, ColumnAt(e.ColumnIndex), e.Value);
-            e.PaintBackground(e.ClipBounds, true);
+            bool selected = (e.State & DataGridViewElementStates.Selected) != 0;
+            using (Brush back = new SolidBrush(selected ? e.CellStyle.SelectionBackColor : e.CellStyle.BackColor))
+                e.Graphics.FillRectangle(back, e.CellBounds);
+            e.Paint(e.ClipBounds, DataGridViewPaintParts.Border);
             handler(this, args);
             if (!args.Handled)
                 args.DefaultDraw();
