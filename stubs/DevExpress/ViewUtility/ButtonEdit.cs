@@ -54,6 +54,15 @@ namespace DevExpress.XtraEditors.Controls
     public delegate void ConvertEditValueEventHandler(object sender, ConvertEditValueEventArgs e);
 }
 
+namespace DevExpress.XtraEditors.Mask
+{
+    public partial class MaskProperties
+    {
+        /// <summary>Culture of the number and date formats the mask uses.</summary>
+        public System.Globalization.CultureInfo Culture { get; set; } = System.Globalization.CultureInfo.CurrentCulture;
+    }
+}
+
 namespace DevExpress.XtraEditors.Repository
 {
     public partial class RepositoryItem
