@@ -1,6 +1,6 @@
 // Stand-in for DevExpress (not served by any registry here): what the capture utility adds to the
-// grid view (DevExpress.XtraGrid): row handle / visible index, posting the editor, value change
-// events, read-only rows and colour cells edited with the colour picker.
+// grid view (DevExpress.XtraGrid): visible index, read-only rows and colour cells edited with the
+// colour picker.
 using System;
 using System.Drawing;
 using System.Windows.Forms;
@@ -8,25 +8,6 @@ using DevExpress.Utils;
 using DevExpress.XtraEditors.Repository;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Base;
-
-namespace DevExpress.XtraGrid.Views.Base
-{
-    public delegate void CellValueChangedEventHandler(object sender, CellValueChangedEventArgs e);
-
-    public class CellValueChangedEventArgs : EventArgs
-    {
-        public CellValueChangedEventArgs(int rowHandle, GridColumn column, object value)
-        {
-            RowHandle = rowHandle;
-            Column = column;
-            Value = value;
-        }
-
-        public int RowHandle { get; private set; }
-        public GridColumn Column { get; private set; }
-        public object Value { get; private set; }
-    }
-}
 
 namespace DevExpress.XtraGrid.Views.Grid
 {
@@ -45,54 +26,32 @@ namespace DevExpress.XtraGrid.Views.Grid
 
     public partial class GridView
     {
-        private CellValueChangedEventHandler cellValueChanged;
-        private DataGridView hookedGrid;
+        private DataGridView colorHookedGrid;
 
-        /// <summary>Raised when an edited value has been stored in the row.</summary>
-        public event CellValueChangedEventHandler CellValueChanged
-        {
-            add { cellValueChanged += value; HookGrid(); }
-            remove { cellValueChanged -= value; }
-        }
-
+        /// <summary>
+        /// The row's place among the shown rows (rows are not grouped, so the row handle itself);
+        /// the colour cells of the grid are hooked up here, as the view's focus handler asks this
+        /// once the rows are loaded.
+        /// </summary>
         public int GetVisibleIndex(int rowHandle)
         {
+            HookColorCells();
             return IsValidRowHandle(rowHandle) ? rowHandle : -1;
         }
 
-        public int GetRowHandle(int visibleIndex)
-        {
-            return IsValidRowHandle(visibleIndex) ? visibleIndex : GridControl.InvalidRowHandle;
-        }
-
-        /// <summary>Stores the value of the open cell editor in the row.</summary>
-        public bool PostEditor()
+        private void HookColorCells()
         {
             DataGridView grid = Grid;
-            return grid != null && grid.IsCurrentCellInEditMode && grid.CommitEdit(DataGridViewDataErrorContexts.Commit);
-        }
-
-        private void HookGrid()
-        {
-            DataGridView grid = Grid;
-            if (grid == null || grid == hookedGrid)
+            if (grid == null || grid == colorHookedGrid)
                 return;
-            hookedGrid = grid;
-            grid.CellValuePushed += (s, e) => RaiseCellValueChanged(e.RowIndex, e.ColumnIndex);
+            colorHookedGrid = grid;
             grid.CellBeginEdit += OnColorCellBeginEdit;
             grid.CellFormatting += OnColorCellFormatting;
         }
 
         private GridColumn GridColumnAt(int index)
         {
-            return index >= 0 && index < hookedGrid.Columns.Count ? hookedGrid.Columns[index].Tag as GridColumn : null;
-        }
-
-        private void RaiseCellValueChanged(int rowHandle, int columnIndex)
-        {
-            GridColumn column = GridColumnAt(columnIndex);
-            if (cellValueChanged != null && column != null)
-                cellValueChanged(this, new CellValueChangedEventArgs(rowHandle, column, GetRowCellValue(rowHandle, column)));
+            return index >= 0 && index < colorHookedGrid.Columns.Count ? colorHookedGrid.Columns[index].Tag as GridColumn : null;
         }
 
         /// <summary>A colour cell is edited in the colour picker instead of a text box.</summary>
@@ -104,11 +63,11 @@ namespace DevExpress.XtraGrid.Views.Grid
                 return;
             e.Cancel = true;
             object value = GetRowCellValue(e.RowIndex, column);
-            Color? picked = colorEdit.PickColor(hookedGrid.FindForm(), value is Color ? (Color)value : Color.Empty);
+            Color? picked = colorEdit.PickColor(colorHookedGrid.FindForm(), value is Color ? (Color)value : Color.Empty);
             if (picked == null)
                 return;
             SetRowCellValue(e.RowIndex, column, picked.Value);
-            hookedGrid.InvalidateRow(e.RowIndex);
+            colorHookedGrid.InvalidateRow(e.RowIndex);
             colorEdit.RaiseColorChanged();
         }
 
