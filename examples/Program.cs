@@ -23,7 +23,7 @@ namespace qualelia.Examples
         public MainForm()
         {
             Text = "qualelia examples";
-            ClientSize = new Size(280, 260);
+            ClientSize = new Size(280, 290);
             Controls.Add(buttons);
             AddButton("View properties...", ShowViewProperties);
             AddButton("User string dictionary...", () => ShowDialog(new UserStringDictionaryEditor { ViewHost3 = host }));
@@ -32,6 +32,7 @@ namespace qualelia.Examples
             AddButton("Password...", () => ShowInForm("Password", new PasswordEdit { Password = "secret" }));
             AddButton("Save settings as XML...", SaveSettings);
             AddButton("Load settings from XML...", LoadSettings);
+            AddButton("Capture utility...", () => ShowDialog(new CaptureCAMUtilityPage()));
         }
 
         private void AddButton(string text, Action click)
