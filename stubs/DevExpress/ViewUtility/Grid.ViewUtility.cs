@@ -364,7 +364,8 @@ namespace DevExpress.XtraGrid.Views.Grid
                 hookedGrid.CellValuePushed -= OnGridCellValuePushed;
                 hookedGrid.ColumnDisplayIndexChanged -= OnGridColumnDisplayIndexChanged;
                 hookedGrid.MouseUp -= OnGridMouseUp;
-                hookedGrid.UserAddedRow -= OnGridUserAddedRow;
+                hookedGrid.KeyDown -= OnGridKeyDown;
+                hookedGrid.MouseDoubleClick -= OnGridMouseDoubleClick;
                 hookedGrid.DataError -= OnGridDataError;
             }
             hookedGrid = grid;
@@ -372,7 +373,8 @@ namespace DevExpress.XtraGrid.Views.Grid
             grid.CellValuePushed += OnGridCellValuePushed;
             grid.ColumnDisplayIndexChanged += OnGridColumnDisplayIndexChanged;
             grid.MouseUp += OnGridMouseUp;
-            grid.UserAddedRow += OnGridUserAddedRow;
+            grid.KeyDown += OnGridKeyDown;
+            grid.MouseDoubleClick += OnGridMouseDoubleClick;
             grid.DataError += OnGridDataError;
             ApplyHookedOptions();
         }
@@ -387,7 +389,6 @@ namespace DevExpress.XtraGrid.Views.Grid
             grid.SelectionMode = OptionsSelection.MultiSelectMode == GridMultiSelectMode.CellSelect
                 ? DataGridViewSelectionMode.CellSelect : DataGridViewSelectionMode.FullRowSelect;
             grid.AllowUserToOrderColumns = OptionsCustomization.AllowColumnMoving;
-            grid.AllowUserToAddRows = OptionsView.NewItemRowPosition != NewItemRowPosition.None && OptionsBehavior.Editable;
             grid.ShowCellToolTips = OptionsHint.ShowCellHints;
         }
 
@@ -436,10 +437,26 @@ namespace DevExpress.XtraGrid.Views.Grid
                 args.Menu.ShowPopup(hookedGrid, e.Location);
         }
 
-        /// <summary>A row typed into the new-item row: the data source gets a new item for it.</summary>
-        private void OnGridUserAddedRow(object sender, DataGridViewRowEventArgs e)
+        private bool ShowsNewItemRow => OptionsView.NewItemRowPosition != NewItemRowPosition.None && OptionsBehavior.Editable;
+
+        /// <summary>Moving down from the last row enters the new-item row: a new data item is added and its first cell edited.</summary>
+        private void OnGridKeyDown(object sender, KeyEventArgs e)
         {
-            hookedGrid.BeginInvoke((Action)(() => AddNewRow()));
+            if (e.KeyCode != Keys.Down || !ShowsNewItemRow || (RowCount > 0 && FocusedRowHandle != RowCount - 1))
+                return;
+            e.Handled = true;
+            AddNewRow();
+            ShowEditor();
+        }
+
+        /// <summary>A double click below the rows adds a new row, as the new-item row would.</summary>
+        private void OnGridMouseDoubleClick(object sender, MouseEventArgs e)
+        {
+            if (ShowsNewItemRow && hookedGrid.HitTest(e.X, e.Y).Type == DataGridViewHitTestType.None)
+            {
+                AddNewRow();
+                ShowEditor();
+            }
         }
 
         public GridHitInfo CalcHitInfo(Point pt)
@@ -518,7 +535,7 @@ namespace DevExpress.XtraGrid.Views.Grid
             int next = FocusedRowHandle + 1;
             if (next < RowCount)
                 FocusedRowHandle = next;
-            else if (Grid != null && Grid.AllowUserToAddRows)
+            else if (ShowsNewItemRow)
                 SetFocusedRowHandleCore(GridControl.NewItemRowHandle);
             else
                 SetFocusedRowHandleCore(GridControl.InvalidRowHandle);
