@@ -17,11 +17,13 @@ namespace qualelia.Utilities.Interfaces
         void WriteProfileColor(string section, string entry, Color cl);
         void WriteProfileString(string section, string entry, string val);
         void WriteProfileDouble(string section, string entry, double val);
+        void WriteProfileMultiString(string section, string entry, string[] val);
         int ReadProfileInt(string section, string entry, int defaultVal);
         bool ReadProfileBool(string section, string entry, bool defaultVal);
         Color ReadProfileColor(string section, string entry, Color defCl);
         string ReadProfileString(string section, string entry, string defaultVal);
         double ReadProfileDouble(string section, string entry, double defaultVal);
+        string[] ReadProfileMultiString(string section, string entry);
         string[] GetValueNames(string section);
         void Delete(string section);
         void DeleteValue(string section, string entry);
