@@ -53,7 +53,7 @@ namespace qualelia.Examples
 
         private void ShowInForm(string title, Control c, Size size)
         {
-            using (var f = new Form { Text = title, ClientSize = size })
+            using (var f = new Form { Text = title, ClientSize = size, AutoValidate = AutoValidate.EnableAllowFocusChange })
             {
                 c.Dock = DockStyle.Fill;
                 f.Controls.Add(c);

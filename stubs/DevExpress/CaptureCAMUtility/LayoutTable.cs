@@ -68,6 +68,38 @@ namespace DevExpress.XtraLayout
 
         /// <summary>The image collection the items' ImageIndex points into.</summary>
         public object Images { get; set; }
+
+        protected override void OnSizeChanged(EventArgs e)
+        {
+            base.OnSizeChanged(e);
+            FitRootHeight();
+        }
+
+        /// <summary>
+        /// A change of height goes to the tallest item spanning the whole root (the items below it
+        /// move with it), so the layout keeps filling the control.
+        /// </summary>
+        private void FitRootHeight()
+        {
+            if (initializing || root == null || root.LayoutMode == LayoutMode.Table || root.Height <= 0 || ClientSize.Height <= 0)
+                return;
+            int left = int.MaxValue, right = 0;
+            foreach (BaseLayoutItem item in root.Items)
+            {
+                left = Math.Min(left, item.Location.X);
+                right = Math.Max(right, item.Location.X + item.Width);
+            }
+            BaseLayoutItem main = null;
+            foreach (BaseLayoutItem item in root.Items)
+                if (item.Location.X == left && item.Location.X + item.Width == right && (main == null || item.Height > main.Height))
+                    main = item;
+            int delta = ClientSize.Height - root.Height;
+            if (main == null || delta == 0)
+                return;
+            int height = Math.Max(1, main.Height + delta);
+            root.Size = new Size(root.Width, root.Height + height - main.Height);
+            main.Height = height;
+        }
     }
 
     public partial class LayoutGroup
