@@ -40,11 +40,12 @@ namespace qualelia.Tests
         /// <summary>Calls show; when its DialogForm is up, answer gets it (and must close it).</summary>
         private static T Answer<T>(Func<T> show, Action<Form> answer)
         {
+            var earlier = Application.OpenForms.OfType<DialogForm>().ToList();
             using (var timer = new System.Windows.Forms.Timer { Interval = 100 })
             {
                 timer.Tick += (s, e) =>
                 {
-                    Form dialog = Application.OpenForms.OfType<DialogForm>().FirstOrDefault();
+                    Form dialog = Application.OpenForms.OfType<DialogForm>().FirstOrDefault(d => d.Visible && !earlier.Contains(d));
                     if (dialog == null)
                         return;
                     timer.Stop();
@@ -64,9 +65,11 @@ namespace qualelia.Tests
 
         private static void Pump(Func<bool> done)
         {
-            for (int i = 0; i < 100 && !done(); i++)
+            for (int i = 0; i < 100; i++)
             {
                 Application.DoEvents();
+                if (done())
+                    return;
                 Thread.Sleep(20);
             }
         }
@@ -244,11 +247,14 @@ namespace qualelia.Tests
         {
             var profiler = new Profiler(@"Software\qualelia\Tests\Folders" + Guid.NewGuid().ToString("N"));
             profiler.WriteProfileString(string.Empty, "ChosenFolder1", "/tmp/old");
+            owner.Show();
+            // Added (and so given a window) at once, so the history reaches the combo on the form's thread.
             var picker = new FolderBrowserControl(owner, profiler, "Pick", "/tmp/first");
             owner.Controls.Add(picker);
-            owner.Show();
             ComboBox combo = picker.Controls.OfType<ComboBox>().First();
-            Pump(() => combo.Items.Count > 0);
+            // Saving waits until the history has been loaded (the control's loading state).
+            var state = typeof(FolderBrowserControl).GetField("bLoadingHistory", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+            Pump(() => (int)state.GetValue(picker) == 2);
             Assert.Equal(new[] { "/tmp/first", "/tmp/old" }, combo.Items.Cast<string>());
 
             combo.Text = "/tmp/new";
