@@ -1,6 +1,7 @@
 // Stand-in for the DevExpress WinForms suite (not served by any registry here): the layout control
 // (DevExpress.XtraLayout, DevExpress.XtraLayout.Utils). Each item's control is placed at the item's
-// designer Location/Size inside the root group, with the item's text as a label where TextVisible.
+// designer Location/Size inside the root group (widths scaled to the control's width), with the item's
+// text as a label where TextVisible.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -261,7 +262,7 @@ namespace DevExpress.XtraLayout
         public Rectangle DesignTimeCustomizationFormPositionAndSize { get; set; }
     }
 
-    /// <summary>Places the controls of its Root group's items; paints the items' labels.</summary>
+    /// <summary>Places the controls of its Root group's items, widened to its width; paints the items' labels.</summary>
     public partial class LayoutControl : Control, ISupportInitialize, IStyleController
     {
         private readonly OptionsCustomizationForm optionsCustomizationForm = new OptionsCustomizationForm();
@@ -311,29 +312,40 @@ namespace DevExpress.XtraLayout
             Invalidate();
         }
 
-        /// <summary>The indent of the root's items: half the root size left over around them.</summary>
-        private Point RootOffset()
+        /// <summary>
+        /// The indent of the root's items (half the root size left over around them), and the factor that
+        /// widens or narrows them to the control's width.
+        /// </summary>
+        private Point RootOffset(out double scaleX)
         {
-            int right = 0, bottom = 0;
+            int right = 0;
             foreach (BaseLayoutItem item in root.Items)
-            {
                 right = Math.Max(right, item.Bounds.Right);
-                bottom = Math.Max(bottom, item.Bounds.Bottom);
-            }
             int indent = Math.Max(0, (root.Width - right) / 2);
+            int available = ClientSize.Width - root.Location.X - 2 * indent;
+            scaleX = right > 0 && available > 0 ? (double)available / right : 1;
             return new Point(root.Location.X + indent, root.Location.Y + indent);
         }
 
-        private IEnumerable<KeyValuePair<LayoutControlItem, Rectangle>> PlacedItems(LayoutGroup group, Point offset, bool visible)
+        private IEnumerable<KeyValuePair<LayoutControlItem, Rectangle>> PlacedItems()
+        {
+            double scaleX;
+            Point offset = RootOffset(out scaleX);
+            return PlacedItems(root, offset, scaleX, true);
+        }
+
+        private IEnumerable<KeyValuePair<LayoutControlItem, Rectangle>> PlacedItems(LayoutGroup group, Point offset, double scaleX, bool visible)
         {
             foreach (BaseLayoutItem item in group.Items)
             {
-                Rectangle bounds = new Rectangle(item.Location.X + offset.X, item.Location.Y + offset.Y, item.Width, item.Height);
+                int left = offset.X + (int)Math.Round(item.Location.X * scaleX);
+                Rectangle bounds = new Rectangle(left, item.Location.Y + offset.Y,
+                    offset.X + (int)Math.Round((item.Location.X + item.Width) * scaleX) - left, item.Height);
                 bool shown = visible && item.Visibility != LayoutVisibility.Never;
                 LayoutGroup inner = item as LayoutGroup;
                 LayoutControlItem controlItem = item as LayoutControlItem;
                 if (inner != null)
-                    foreach (KeyValuePair<LayoutControlItem, Rectangle> placed in PlacedItems(inner, bounds.Location, shown))
+                    foreach (KeyValuePair<LayoutControlItem, Rectangle> placed in PlacedItems(inner, bounds.Location, scaleX, shown))
                         yield return placed;
                 else if (controlItem != null)
                     yield return new KeyValuePair<LayoutControlItem, Rectangle>(controlItem,
@@ -346,7 +358,7 @@ namespace DevExpress.XtraLayout
             base.OnLayout(levent);
             if (root == null || initializing)
                 return;
-            foreach (KeyValuePair<LayoutControlItem, Rectangle> placed in PlacedItems(root, RootOffset(), true))
+            foreach (KeyValuePair<LayoutControlItem, Rectangle> placed in PlacedItems())
             {
                 Control control = placed.Key.Control;
                 if (control == null)
@@ -363,7 +375,7 @@ namespace DevExpress.XtraLayout
             base.OnPaint(e);
             if (root == null)
                 return;
-            foreach (KeyValuePair<LayoutControlItem, Rectangle> placed in PlacedItems(root, RootOffset(), true))
+            foreach (KeyValuePair<LayoutControlItem, Rectangle> placed in PlacedItems())
             {
                 LayoutControlItem item = placed.Key;
                 if (!placed.Value.IsEmpty && item.ShowsContent && item.TextVisible && !string.IsNullOrEmpty(item.Text))
