@@ -6,8 +6,8 @@
 // view infos of text/button editors (TextEditPainter, ButtonEditPainter, TextEditViewInfo,
 // ButtonEditViewInfo, EditorButtonObjectInfoArgs).
 // A ButtonEdit is the text editor plus a column of buttons on its right. It keeps any object as
-// EditValue and shows its display text; typed text becomes the value when the editor is left or
-// Enter is pressed (ParseEditorValue). When the text style is not Standard, the text box is hidden
+// EditValue and shows its display text; typed text is the value (a string) until the editor is
+// left or Enter is pressed, when ParseEditorValue converts it. When the text style is not Standard, the text box is hidden
 // and the painter registered for EditorTypeName draws the value into the content rectangle.
 using System;
 using System.Collections.Generic;
@@ -231,6 +231,13 @@ namespace DevExpress.XtraEditors
 {
     public partial class BaseEdit
     {
+        /// <summary>Whether the user may change the value (Properties.ReadOnly).</summary>
+        public bool ReadOnly
+        {
+            get => Properties.ReadOnly;
+            set => Properties.ReadOnly = value;
+        }
+
         /// <summary>The name the editor is registered under (EditorRegistrationInfo).</summary>
         public virtual string EditorTypeName => "BaseEdit";
 
@@ -327,7 +334,7 @@ namespace DevExpress.XtraEditors
             }
         }
 
-        /// <summary>Value before the typed text was taken.</summary>
+        /// <summary>Value before the user started typing.</summary>
         protected object OldEditValue { get; private set; }
 
         /// <summary>Turns typed text in EditValue into the value; by default through Properties.ParseEditValue.</summary>
@@ -360,22 +367,26 @@ namespace DevExpress.XtraEditors
             settingText = false;
         }
 
+        /// <summary>Typed text is the value at once (as a string), until ParseEditorValue converts it.</summary>
         protected override void OnInnerTextChanged(object sender, EventArgs e)
         {
             if (!settingText)
+            {
+                if (!textTyped)
+                    OldEditValue = editValue;
                 textTyped = true;
+                editValue = Text;
+                OnEditValueChanged();
+            }
             OnTextChanged(e);
         }
 
-        /// <summary>Takes typed text as the value: EditValue becomes the text, then ParseEditorValue converts it.</summary>
+        /// <summary>Ends typing (the editor is left or Enter pressed): ParseEditorValue converts the typed text.</summary>
         private void CommitText()
         {
             if (!textTyped)
                 return;
             textTyped = false;
-            OldEditValue = editValue;
-            editValue = Text;
-            OnEditValueChanged();
             ParseEditorValue();
         }
 
