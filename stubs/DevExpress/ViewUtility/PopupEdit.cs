@@ -184,6 +184,9 @@ namespace DevExpress.XtraEditors.Popup
             Show(OwnerEdit.FindForm());
         }
 
+        /// <summary>From here on, losing activation (say, to a dialog a closing handler shows) does not close it again.</summary>
+        internal void BeginClose() => closing = true;
+
         internal void HidePopupForm()
         {
             closing = true;
@@ -349,17 +352,22 @@ namespace DevExpress.XtraEditors
         protected virtual void ClosePopup(PopupCloseMode closeMode)
         {
             PopupBaseForm form = PopupForm;
-            if (form == null || !form.Visible)
+            if (form == null || !form.Visible || closingPopup)
                 return;
+            closingPopup = true;
+            form.BeginClose();
             var e = new CloseUpEventArgs(form.ResultValue, closeMode != PopupCloseMode.Cancel, closeMode);
             OnPopupClosing(e);
             form.HidePopupForm();
             if (e.AcceptValue && !Equals(e.Value, EditValue))
                 EditValue = e.Value;
+            closingPopup = false;
             OnPopupClosed(closeMode);
             if (ContainsFocus || form.ContainsFocus)
                 Focus();
         }
+
+        private bool closingPopup;
 
         protected virtual void OnPopupClosing(CloseUpEventArgs e)
         {
