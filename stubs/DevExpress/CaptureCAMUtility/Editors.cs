@@ -49,16 +49,6 @@ namespace DevExpress.XtraEditors
         }
     }
 
-    public partial class BaseEdit
-    {
-        /// <summary>The editor's Properties.ReadOnly, so it can be bound.</summary>
-        public bool ReadOnly
-        {
-            get { return Properties.ReadOnly; }
-            set { Properties.ReadOnly = value; }
-        }
-    }
-
     public partial class LabelControl
     {
         private static readonly Regex HrefTag = new Regex("<href=?([^>]*)>(.*?)</href>", RegexOptions.IgnoreCase);
