@@ -24,6 +24,7 @@ namespace qualelia.CaptureCAM.HMI
         public const int WM_EXIT = 0x8080;
         public const int WM_SHOW = 0x8081;
         public const int WM_DISPLAYCHANGE = 0x007E;
+        public static readonly IntPtr HWND_BROADCAST = new IntPtr(0xFFFF);
       
         public const string WindowName = "qualeliaHMICamStatusMsgWnd";
 
@@ -51,7 +52,15 @@ namespace qualelia.CaptureCAM.HMI
         public override void DestroyHandle()
         {
             CloseRegMon();
-            base.DestroyHandle();
+            try
+            {
+                base.DestroyHandle();
+            }
+            catch (InvalidCastException)
+            {
+                // Mono's NativeWindow.DestroyHandle throws this; the handle is let go instead.
+                ReleaseHandle();
+            }
         }
 
 
