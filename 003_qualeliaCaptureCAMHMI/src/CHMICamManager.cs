@@ -285,6 +285,7 @@ namespace qualelia.CaptureCAM.HMI
                     {
                         Camera.Active = false;
                         Camera.DestinationHost = string.Empty;
+                        Camera.ActLoad = 0;
                         Camera.Status = stopped ? string.Empty : Properties.Resources.Waiting;
                         Manager.OnLinkChanged();
                     }

@@ -23,7 +23,7 @@ namespace qualelia.CaptureCAM.HMI
         public static int GetPortNr()
         {
             object obj = GetRegValue(AppPath, "PortNr");
-            if (obj != null)
+            if (obj is int)
                 return (int)obj;
             return 9191;
         }
@@ -62,7 +62,7 @@ namespace qualelia.CaptureCAM.HMI
         public static int GetPdaPortNr()
         {
             object obj = GetRegValue(AppPath, "PdaPortNr");
-            if (obj != null)
+            if (obj is int)
                 return (int)obj;
             return 9892;
         }
@@ -176,7 +176,7 @@ namespace qualelia.CaptureCAM.HMI
         }
 
         /// <summary>
-        /// Returns false when the Run key is missing or the write fails. DeleteValue with false
+        /// Returns false when the write fails (the Run key is created where it is missing, as on Mono). DeleteValue with false
         /// does not throw for an absent value, so disabling twice still returns true.
         /// </summary>
         public static bool SetAutoStart(bool bAutoStart)
@@ -184,7 +184,7 @@ namespace qualelia.CaptureCAM.HMI
             RegistryKey key = null;
             try
             {
-                key = Registry.LocalMachine.OpenSubKey( AutoRunPath, true);
+                key = Registry.LocalMachine.CreateSubKey(AutoRunPath);
                 if (key == null)
                     return false;
                 if (bAutoStart)

@@ -179,7 +179,7 @@ namespace qualelia.CaptureCAM.HMI
             {
                 if (!RegistryHelper.SetAutoStart(!bAutoStart))
                 {
-                    MessageBox.Show(statusMsgWnd, Properties.Resources.ErrorRegAccess, Properties.Resources.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    ShowMessage(Properties.Resources.ErrorRegAccess, Properties.Resources.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
                     return false;
                 }
             }
@@ -205,11 +205,24 @@ namespace qualelia.CaptureCAM.HMI
                 }
                 catch
                 {
-                    MessageBox.Show(statusMsgWnd, Properties.Resources.UACText, Properties.Resources.UACCaption, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    ShowMessage(Properties.Resources.UACText, Properties.Resources.UACCaption, MessageBoxButtons.OK, MessageBoxIcon.Error);
                     return false;
                 }
             }
             return true;
+        }
+
+        private void ShowMessage(string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon)
+        {
+            try
+            {
+                MessageBox.Show(statusMsgWnd, text, caption, buttons, icon);
+            }
+            catch (InvalidCastException)
+            {
+                // Mono takes only a Control as owner.
+                MessageBox.Show(text, caption, buttons, icon);
+            }
         }
 
         public List<LogEntry> LogData { get { return logEntries; } }
@@ -512,7 +525,10 @@ namespace qualelia.CaptureCAM.HMI
                 {
                     // BeginInvoke is used rather than Invoke so the pool thread does not wait on
                     // the UI thread while it holds formlock, which could deadlock.
-                    statusForm.BeginInvoke(new Action<BindingList<HMICameraInfo>, HMICameraInfo>((lst, inf) => { lst.Add(inf); }), ds, cam);
+                    if (statusForm.IsHandleCreated)
+                        statusForm.BeginInvoke(new Action<BindingList<HMICameraInfo>, HMICameraInfo>((lst, inf) => { lst.Add(inf); }), ds, cam);
+                    else
+                        ds.Add(cam);
                 }
                 else
                 {

@@ -493,7 +493,7 @@ namespace qualelia.CaptureCAM.HMI
             // Remove selected items.
             var realRowIndex = viewCameras.GetDataSourceRowIndex(viewIndex);
             // Guard against an index outside the camera list, for example when no row is focused.
-            if (parent.Cameras.Count > realRowIndex)
+            if (realRowIndex >= 0 && parent.Cameras.Count > realRowIndex)
             {
                 var camera = parent.Cameras[realRowIndex];
                 bool runningCameras = false;
@@ -562,7 +562,7 @@ namespace qualelia.CaptureCAM.HMI
         {
             // The value returned by AddCamera is used as the row handle to focus. The editor is
             // then opened on the name cell of that row.
-            viewCameras.FocusedRowHandle = parent.AddCamera();
+            viewCameras.FocusedRowHandle = viewCameras.GetRowHandle(parent.AddCamera());
             viewCameras.FocusedColumn = colCamName;
             viewCameras.ShowEditor();
         }
@@ -621,7 +621,7 @@ namespace qualelia.CaptureCAM.HMI
         private void viewCameras_RowCellStyle(object sender, RowCellStyleEventArgs e)
         {
             var realRowIndex = viewCameras.GetDataSourceRowIndex(e.RowHandle);
-            if (parent.Cameras.Count > realRowIndex)
+            if (realRowIndex >= 0 && parent.Cameras.Count > realRowIndex)
             {
                 var camera = parent.Cameras[realRowIndex];
                 // Cameras that are not applied show in small orange italics. Recording cameras
@@ -650,7 +650,7 @@ namespace qualelia.CaptureCAM.HMI
         private void viewCameras_CustomRowCellEdit(object sender, CustomRowCellEditEventArgs e)
         {
             var realRowIndex = viewCameras.GetDataSourceRowIndex(e.RowHandle);
-            if (parent.Cameras.Count > realRowIndex)
+            if (realRowIndex >= 0 && parent.Cameras.Count > realRowIndex)
             {
                 var camera = parent.Cameras[realRowIndex];
                 if (camera.IsApplied)
@@ -685,7 +685,7 @@ namespace qualelia.CaptureCAM.HMI
                 var image = logLevelImages[Math.Min(level, logLevelImages.Length - 1)];
                 //Skip if no image was present
                 if (image != null)
-                    e.Graphics.DrawImageUnscaled(image, new Point((e.Bounds.X + e.Bounds.Width - 16) / 2, e.Bounds.Y));
+                    e.Graphics.DrawImageUnscaled(image, new Point(e.Bounds.X + (e.Bounds.Width - 16) / 2, e.Bounds.Y));
             }
         }
 
