@@ -452,7 +452,7 @@ namespace qualelia.evriZa
 
             btnCreateSupportFile.Enabled = true;
             rtbFeedback.AppendText(String.Format("\r\n\r\n{0}\r\n", Properties.Resources.CollectingSupportInfoDone));
-            rtbFeedback.AppendText(String.Format("\r\n{0}\r\n", Properties.Resources.SupportFileReady));
+            rtbFeedback.AppendText(String.Format("\r\n{0}\r\n", String.Format(Properties.Resources.SupportFileReady, tbSupportFile.Text)));
 
             rtbFeedback.ScrollToCaret();
 
@@ -581,7 +581,7 @@ namespace qualelia.evriZa
                 string pathToHistoryInstall = null;
                 if (installDir.TryGetInstallHistory(true, out pathToHistoryInstall))
                     ci.AddFile(0, null, pathToHistoryInstall);
-                if (installDir.TryGetInstallHistory(false, out pathToHistoryInstall))
+                if (installDir.TryGetInstallHistory(false, out pathToHistoryInstall) && File.Exists(pathToHistoryInstall))
                 {
                     // Kept in a field rather than a using block because the stream must stay open
                     // until the archive is saved. It is closed in the finally block.

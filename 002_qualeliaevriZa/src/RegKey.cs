@@ -22,7 +22,7 @@ namespace qualelia.evriZa
 
         public Dictionary<string, string> Values { get; private set; }
 
-        public RegKey(BaseType baseType, String key, Bitness bitness, Category category, List<string> subkeys)
+        public RegKey(BaseType baseType, String key, Bitness bitness, Category category, List<string> subkeys = null)
         {
             BaseKeyType = baseType;
             Key = key;

@@ -28,7 +28,7 @@ namespace qualelia.evriZa
                     else
                         output.Write("ERROR:" + errorMessage);
 
-                    pipe.WaitForPipeDrain();
+                    try { pipe.WaitForPipeDrain(); } catch (PlatformNotSupportedException) { }
                 }
             }
         }
