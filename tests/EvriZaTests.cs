@@ -23,6 +23,8 @@ namespace qualelia.Tests
     {
         const string UninstallKey = @"Software\Microsoft\Windows\CurrentVersion\Uninstall\qualeliaCapture-CAM";
         readonly string root = Path.Combine(Path.GetTempPath(), "evriZaTest_" + Guid.NewGuid().ToString("N"));
+        // xunit shadow-copies assemblies; the child and the stand-in run the program from the test folder
+        static readonly string evriZaExe = new Uri(typeof(Form1).Assembly.CodeBase).LocalPath;
         readonly string oldXdg = Environment.GetEnvironmentVariable("XDG_DATA_HOME"), oldPath = Environment.GetEnvironmentVariable("PATH");
 
         public EvriZaTests()
@@ -119,7 +121,7 @@ namespace qualelia.Tests
 
         static string RunChild(string args)
         {
-            var psi = new ProcessStartInfo(typeof(Form1).Assembly.Location, args) { UseShellExecute = false, RedirectStandardOutput = true };
+            var psi = new ProcessStartInfo(evriZaExe, args) { UseShellExecute = false, RedirectStandardOutput = true };
             using (Process child = Process.Start(psi))
             {
                 string reply = child.StandardOutput.ReadToEnd();
@@ -258,7 +260,7 @@ namespace qualelia.Tests
             var serve = new Thread(() =>
             {
                 using (TcpClient client = listener.AcceptTcpClient())
-                    qualelia.CaptureServerStandIn.Program.Serve(client.GetStream(), typeof(Form1).Assembly.Location);
+                    qualelia.CaptureServerStandIn.Program.Serve(client.GetStream(), evriZaExe);
             });
             serve.Start();
             try
