@@ -20,8 +20,15 @@ namespace qualelia.WinDbgStandIn
                 writer.WriteLine("Minidump of {0} (pid {1}), written {2:o}", process.ProcessName, pid, DateTime.Now);
                 writer.WriteLine("WorkingSet {0} Private {1} Virtual {2}", process.WorkingSet64, process.PrivateMemorySize64, process.VirtualMemorySize64);
                 writer.WriteLine("Threads:");
-                foreach (ProcessThread thread in process.Threads)
-                    writer.WriteLine("  {0} {1}", thread.Id, thread.ThreadState);
+                try
+                {
+                    foreach (ProcessThread thread in process.Threads)
+                        writer.WriteLine("  {0} {1}", thread.Id, thread.ThreadState);
+                }
+                catch (Exception ex)
+                {
+                    writer.WriteLine("  {0}", ex.Message);
+                }
                 writer.WriteLine("Modules:");
                 try
                 {
