@@ -195,6 +195,37 @@ namespace qualelia.Tests
         }
 
         [Fact]
+        public void SaveAsStoresTheChosenFolderForTheNextDefaultName()
+        {
+            Directory.CreateDirectory(root + "/saved");
+            using (Form1 form = NewForm())
+            {
+                Control name = Get<Control>(form, "tbSupportFile");
+                name.Text = root + "/saved/mine.zip";
+                Answer<Form>(dlg => PressSave(dlg));
+                Assert.True((bool)Call(form, "SetCustomPath"));
+                Assert.Equal(root + "/saved/mine.zip", name.Text);
+                Assert.Equal(root + "/saved", Registry.CurrentUser.OpenSubKey(Form1.evriZaRegistryPath).GetValue("LastPath"));
+                Call(form, "SetLastPath");
+                Assert.StartsWith(root + "/saved\\evriZa_", name.Text);
+            }
+        }
+
+        /// <summary>Mono's file dialog is a form with a Save button.</summary>
+        static bool PressSave(Control dialog)
+        {
+            foreach (Control c in dialog.Controls)
+            {
+                if (c is Button && c.Text == "Save")
+                    ((Button)c).PerformClick();
+                else if (!PressSave(c))
+                    continue;
+                return true;
+            }
+            return false;
+        }
+
+        [Fact]
         public void AbortStopsTheRunAndReturnsTheButtonsToIdle()
         {
             string zipFile = root + "/aborted.zip";
@@ -214,6 +245,7 @@ namespace qualelia.Tests
         [Fact]
         public void ClosingDuringARunAsksFirst()
         {
+            File.Delete(root + "/qualelia/InstallHistory.txt");
             using (Form1 form = NewForm())
             {
                 Get<Control>(form, "tbSupportFile").Text = root + "/closing.zip";
@@ -224,6 +256,8 @@ namespace qualelia.Tests
                 Assert.True(asked);
                 Assert.False(form.IsDisposed);
                 PumpUntil(() => Get<Control>(form, "btnCreateSupportFile").Enabled);
+                // the run went on past the missing install history
+                Assert.Contains("Manager/ManagerConfig.xml", Entries(root + "/closing.zip"));
             }
         }
 
