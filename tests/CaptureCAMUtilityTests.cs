@@ -9,6 +9,9 @@ using qualelia.Logging;
 using qualelia.Logging.Loggers;
 using Xunit;
 
+// Mono's WinForms is not safe to drive from several test threads at once.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace qualelia.Tests
 {
     public class CaptureCAMUtilityTests

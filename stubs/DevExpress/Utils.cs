@@ -143,6 +143,8 @@ namespace DevExpress.Utils
         public string GetDisplayText(object value)
         {
             IFormattable formattable = value as IFormattable;
+            if (!IsEmpty && FormatString.Contains("{0"))
+                return string.Format(FormatString, value);
             if (!IsEmpty && formattable != null)
                 return formattable.ToString(FormatString, null);
             return value == null ? string.Empty : value.ToString();
