@@ -229,7 +229,7 @@ namespace qualelia.CaptureCAM.HMI
 
         private void StartLogging()
         {
-            string logPath = ClientPath.GetAbsolutePath("log");
+            string logPath = ClientPath.GetAbsolutePath("Log");
             string path = Path.Combine(logPath, String.Format("{0}.txt", Properties.Resources.AppName));
 
             try

@@ -14,7 +14,19 @@ namespace ScreenCamDevices
             int value = args.Length > 3 ? int.Parse(args[3]) : (args[0] == "pda" ? 500 : 5);
             int seconds = args.Length > 4 ? int.Parse(args[4]) : 10;
             Stopwatch sw = Stopwatch.StartNew();
-            if (args[0] == "pda")
+            try
+            {
+                Run(args[0], host, port, value, seconds, sw);
+            }
+            catch (System.IO.IOException)
+            {
+                Console.WriteLine("disconnected");
+            }
+        }
+
+        static void Run(string device, string host, int port, int value, int seconds, Stopwatch sw)
+        {
+            if (device == "pda")
             {
                 using (PdaDevice pda = new PdaDevice(host, port, value))
                     while (sw.Elapsed.TotalSeconds < seconds)
