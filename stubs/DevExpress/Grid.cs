@@ -615,13 +615,22 @@ namespace DevExpress.XtraGrid.Views.Base
             PropertyDescriptor property = Property(column);
             if (property == null || property.IsReadOnly || !IsValidRowHandle(rowHandle))
                 return;
-            RepositoryItemSpinEdit spin = column.ColumnEdit as RepositoryItemSpinEdit;
-            if (spin != null && value != null)
-                value = spin.CheckValue(Convert.ToDecimal(value));
-            if (value != null && !property.PropertyType.IsInstanceOfType(value))
-                value = property.Converter != null && property.Converter.CanConvertFrom(value.GetType())
-                    ? property.Converter.ConvertFrom(value) : Convert.ChangeType(value, property.PropertyType);
-            property.SetValue(list[rows[rowHandle]], value);
+            try
+            {
+                RepositoryItemSpinEdit spin = column.ColumnEdit as RepositoryItemSpinEdit;
+                if (spin != null && value != null)
+                    value = spin.CheckValue(Convert.ToDecimal(value));
+                if (value != null && !property.PropertyType.IsInstanceOfType(value))
+                    value = property.Converter != null && property.Converter.CanConvertFrom(value.GetType())
+                        ? property.Converter.ConvertFrom(value) : Convert.ChangeType(value, property.PropertyType);
+                property.SetValue(list[rows[rowHandle]], value);
+            }
+            catch (Exception ex)
+            {
+                // A value the field cannot take goes to InvalidValueException; it is thrown on only where asked.
+                if (!RaiseInvalidValueException(ex, value))
+                    throw;
+            }
         }
 
         private PropertyDescriptor Property(GridColumn column)

@@ -14,7 +14,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using DevExpress.Utils;
 using DevExpress.Utils.Drawing;
@@ -251,20 +250,6 @@ namespace DevExpress.XtraEditors
             return type == null ? null : (RepositoryItem)Activator.CreateInstance(type);
         }
 
-        /// <summary>
-        /// Puts the registered repository item in place of the one the constructor made, where the
-        /// registration names another type (a project editor deriving from a built-in one).
-        /// </summary>
-        internal void UseRegisteredItem()
-        {
-            Type type = ClassInfo?.RepositoryType;
-            if (type == null || type == properties.GetType())
-                return;
-            var item = (RepositoryItem)Activator.CreateInstance(type);
-            typeof(BaseEdit).GetField(nameof(properties), BindingFlags.Instance | BindingFlags.NonPublic).SetValue(this, item);
-            item.OwnerEdit = this;
-        }
-
         protected override AccessibleObject CreateAccessibilityInstance()
         {
             Type type = ClassInfo?.AccessibleType;
@@ -304,7 +289,6 @@ namespace DevExpress.XtraEditors
 
         public ButtonEdit()
         {
-            UseRegisteredItem();
             SetStyle(ControlStyles.ResizeRedraw, true);
             if (InnerEditor is TextBoxBase box)
             {
