@@ -518,7 +518,6 @@ namespace qualelia.CaptureCAM.HMI
 
         private void OnApplyClick(object sender, EventArgs e)
         {
-            Cursor = Cursors.WaitCursor;
             var checkPorts = new HashSet<int>();
             //Gather list of currently running cams
             var cams = parent.GetCameras();
@@ -555,6 +554,7 @@ namespace qualelia.CaptureCAM.HMI
                         MessageBoxIcon.Warning))
                 return;
 
+            Cursor = Cursors.WaitCursor;
             parent.ApplyCameras();
         }
 
