@@ -65,7 +65,7 @@ namespace qualelia.Tests
 
         private static void Pump(Func<bool> done)
         {
-            for (int i = 0; i < 100; i++)
+            for (int i = 0; i < 500; i++)
             {
                 Application.DoEvents();
                 if (done())

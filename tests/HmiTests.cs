@@ -322,49 +322,20 @@ namespace qualelia.Tests
             finally { ctx.Dispose(); }
         }
 
-        // Job 10: the control service answers the support tool's client.
+        // Job 10: the control service answers the support tool's own ScreenCam collector.
         [Fact]
         public void ControlServiceAnswersTheSupportTool()
         {
-            string tool = Path.Combine(CHMICamInfo.GetDirectory(), "evriZa.exe");
-            string zip = Path.Combine(Path.GetTempPath(), "hmi-support-test.zip");
-            bool fake = !File.Exists(tool);
-            if (fake)
-            {
-                // Plays the support tool's collector: names the file it made.
-                File.WriteAllText(zip, "support");
-                File.WriteAllText(tool, "#!/bin/sh\nprintf 'FILE:" + zip + "'\n");
-                Process.Start("chmod", "+x " + tool).WaitForExit();
-            }
             int port = FreePort();
             Assert.True(manager.Initialize(port));
-            try
-            {
-                HMISupportFileResult res;
-                using (var client = new CCHMIClient("127.0.0.1", port))
-                {
-                    Assert.Equal(CHMICamInfo.GetVersion(), client.GetDesktopInfo().Version);
-                    var diag = (bool[])ObjectSerializer.ByteArrayToObject(client.DoDiagCommand(new HMIDiagCommand { CommandType = HMICommandType.GetDiagInfo }));
-                    Assert.True(diag[0]);
-                    do
-                        res = (HMISupportFileResult)ObjectSerializer.ByteArrayToObject(client.DoDiagCommand(new HMIDiagCommand { CommandType = HMICommandType.SaveSupportFile }));
-                    while (res.Status == HMISupportFileStatus.Processing);
-                }
-                Assert.Equal(HMISupportFileStatus.Done, res.Status);
-                using (var client = new CCHMIFileClient("127.0.0.1", port))
-                using (var copy = new MemoryStream())
-                {
-                    client.GetFile(res.File).CopyTo(copy);
-                    Assert.Equal(File.ReadAllBytes(res.File), copy.ToArray());
-                }
-                using (var client = new CCHMIFileClient("127.0.0.1", port))
-                    Assert.Null(client.GetFile("/etc/passwd"));
-            }
-            finally
-            {
-                if (fake)
-                    File.Delete(tool);
-            }
+            bool ok;
+            string error;
+            string file = new qualelia.evriZa.ScreenCamCollector("127.0.0.1", port).CollectFile(out ok, out error);
+            Assert.True(ok, error);
+            using (var zip = Ionic.Zip.ZipFile.Read(file))
+                Assert.Contains("GenerationReport.txt", zip.EntryFileNames);
+            using (var client = new CCHMIFileClient("127.0.0.1", port))
+                Assert.Null(client.GetFile("/etc/passwd"));
         }
 
         // Job 11: an applied camera streams to a capture server; the manager goes to Recording.
