@@ -560,8 +560,8 @@ namespace qualelia.CaptureCAM.HMI
 
         private void OnAddClick(object sender, EventArgs e)
         {
-            // The value returned by AddCamera is used as the row handle to focus. The editor is
-            // then opened on the name cell of that row.
+            // The list index returned by AddCamera is mapped to its row handle to focus. The editor
+            // is then opened on the name cell of that row.
             viewCameras.FocusedRowHandle = viewCameras.GetRowHandle(parent.AddCamera());
             viewCameras.FocusedColumn = colCamName;
             viewCameras.ShowEditor();
