@@ -997,6 +997,7 @@ namespace DevExpress.XtraGrid.Views.Grid
             grid.CellClick += OnCellClick;
             grid.ColumnHeaderMouseClick += OnColumnHeaderMouseClick;
             grid.DataError += OnDataError;
+            Hook();
         }
 
         internal override void Detach()
