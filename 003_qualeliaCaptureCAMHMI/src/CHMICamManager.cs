@@ -237,11 +237,15 @@ namespace qualelia.CaptureCAM.HMI
             cam.DestinationHost = cam.Status = string.Empty;
         }
 
+        /// <summary>
+        /// Raised in every state, so the grid shows an apply or removal (and the form drops its
+        /// wait cursor) even while stopped; only a running manager moves between Waiting and Recording.
+        /// </summary>
         private void UpdateRecordingStatus()
         {
-            if (status != ManagerStatus.Waiting && status != ManagerStatus.Recording)
-                return;
-            SetStatus(links.Keys.Any(c => c.Active) ? ManagerStatus.Recording : ManagerStatus.Waiting, true);
+            if (status == ManagerStatus.Waiting || status == ManagerStatus.Recording)
+                status = links.Keys.Any(c => c.Active) ? ManagerStatus.Recording : ManagerStatus.Waiting;
+            SetStatus(status, true);
         }
 
         private void OnLinkChanged()
