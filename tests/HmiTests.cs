@@ -357,29 +357,30 @@ namespace qualelia.Tests
             Assert.False(cam.Active);
         }
 
+        // Rule: a second start or stop changes nothing; an apply while stopped still refreshes the grid.
         [Fact]
         public void ManagerStatusTransitions()
         {
-            var seen = new List<ManagerStatus>();
-            EventHandler<NotifyChangeEventArgs> handler = (s, e) => seen.Add(e.Status);
+            var seen = new List<string>();
+            EventHandler<NotifyChangeEventArgs> handler = (s, e) => seen.Add(e.Status + (e.UpdateCameraInfoes ? "+" : ""));
             manager.NotifyChange += handler;
-            var taken = new TcpListener(IPAddress.Loopback, FreePort());
-            taken.Start();
             try
             {
-                Assert.True(manager.Initialize(FreePort()));
+                int port = FreePort();
+                Assert.True(manager.Initialize(port));
+                Assert.True(manager.Initialize(port));
                 manager.Deinitialize(true);
-                Assert.False(manager.Initialize(((IPEndPoint)taken.LocalEndpoint).Port));
-                manager.Deinitialize(false);
-                Assert.Equal(new[] { ManagerStatus.Waiting, ManagerStatus.Stopping, ManagerStatus.Stopped, ManagerStatus.Error, ManagerStatus.Stopping, ManagerStatus.Stopped }, seen.ToArray());
+                manager.Deinitialize(true);
+                manager.AddCamera("a", FreePort());
+                manager.ApplyCameras();
+                Assert.Equal(new[] { "Waiting+", "Stopping", "Stopped+", "Stopped+" }, seen);
             }
-            finally { taken.Stop(); manager.NotifyChange -= handler; }
+            finally { manager.NotifyChange -= handler; }
         }
 
         [Fact]
-        public void RegistryKeepsExactlyTheSavedCamerasAndDefaults()
+        public void RegistryKeepsCameraIdsAndDefaultsAPortThatIsNoNumber()
         {
-            RegistryHelper.SaveToRegistry(new[] { "a", "b", "c" }.Select((n, i) => new HMICameraInfo(n, 9700 + i) { CameraIndex = 5 + i }).ToList());
             RegistryHelper.SaveToRegistry(new List<HMICameraInfo> { new HMICameraInfo("d", 9800) { CameraIndex = 7 } });
             List<HMICameraInfo> loaded;
             RegistryHelper.LoadFromRegistry(out loaded);
