@@ -94,7 +94,7 @@ namespace DevExpress.XtraLayout
                 if (item.Location.X == left && item.Location.X + item.Width == right && (main == null || item.Height > main.Height))
                     main = item;
             int delta = ClientSize.Height - root.Height;
-            if (main == null || delta == 0)
+            if (main == null || delta == 0 || main.Height + delta < 1)
                 return;
             int height = Math.Max(1, main.Height + delta);
             root.Size = new Size(root.Width, root.Height + height - main.Height);
