@@ -258,6 +258,20 @@ namespace qualelia.Tests
                 PumpUntil(() => Get<Control>(form, "btnCreateSupportFile").Enabled);
                 // the run went on past the missing install history
                 Assert.Contains("Manager/ManagerConfig.xml", Entries(root + "/closing.zip"));
+
+                // OK closes the form while a remote server holds the run up; the run then ends without reporting to the closed form
+                var listener = new TcpListener(IPAddress.Loopback, 9190);
+                listener.Start();
+                Get<Dictionary<string, bool>>(form, "selectedServers")["localhost"] = true;
+                Call(form, "btnCreateSupportFile_Click", form, EventArgs.Empty);
+                var ci = Get<CollectInformation>(form, "ci");
+                PumpUntil(() => listener.Pending());
+                Answer<Form>(dlg => dlg.DialogResult = DialogResult.OK);
+                Call(form, "btnClose_Click", form, EventArgs.Empty);
+                Assert.True(form.IsDisposed);
+                listener.AcceptTcpClient().Close();
+                listener.Stop();
+                PumpUntil(() => Get<bool>(ci, "closed"));
             }
         }
 

@@ -179,9 +179,13 @@ namespace qualelia.evriZa
             return false;
         }
 
+        /// <summary>
+        /// Once Close was asked for nothing more is reported: the form may already be closed.
+        /// </summary>
         private void Report(string format, string arg)
         {
-            OnCollectStatusUpdate?.Invoke(this, new CollectStatus { StatusString = string.Format(format, arg) });
+            if (!closeRequested)
+                OnCollectStatusUpdate?.Invoke(this, new CollectStatus { StatusString = string.Format(format, arg) });
         }
     }
 }
