@@ -57,6 +57,9 @@ namespace qualelia.Examples
             {
                 c.Dock = DockStyle.Fill;
                 f.Controls.Add(c);
+                // A path the browser refuses keeps the focus but not the window open (as .NET does with
+                // EnableAllowFocusChange; Mono cancels the close).
+                f.FormClosing += (s, e) => e.Cancel = false;
                 f.ShowDialog(this);
                 result.Text = title + ": " + (c is ServerFolderBrowserControl ? ((ServerFolderBrowserControl)c).SelectedDirectory : string.Empty);
             }

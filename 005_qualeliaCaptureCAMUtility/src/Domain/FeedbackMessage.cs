@@ -8,6 +8,7 @@ namespace qualelia.CaptureCAM.Utility.Domain
     /// <summary>
     /// A message shown under an input; an error message is shown in red.
     /// </summary>
+    [TypeConverter(typeof(FeedbackConverter))]
     public class FeedbackMessage
     {
         public string Message { get; private set; }
