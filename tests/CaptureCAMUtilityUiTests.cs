@@ -174,6 +174,9 @@ namespace qualelia.Tests
             Assert.False(owner.ValidateChildren());
             Assert.True(browser.Feedback.IsError);
             Assert.Equal(string.Empty, browser.SelectedDirectory);
+            var message = Find<DevExpress.XtraEditors.LabelControl>(browser, "lblErrorMsg");
+            Assert.Equal(browser.Feedback.Message, message.Text);
+            Assert.Equal(Color.Red, message.ForeColor);
         }
 
         [Fact]
@@ -192,14 +195,10 @@ namespace qualelia.Tests
                 .Select(n => ((ServerBrowseItem)n.Tag).Name));
         }
 
-        /// <summary>
-        /// Clicks a button of the control as the user would once it is enabled (Mono's bindings do
-        /// not follow PropertyChanged, so the Enabled state bound to the Can* flags stays as first read).
-        /// </summary>
+        /// <summary>Clicks a button of the control as the user does: a disabled button does nothing.</summary>
         private static void Click(Control root, string name)
         {
-            typeof(Control).GetMethod("OnClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-                .Invoke(Find<Button>(root, name), new object[] { EventArgs.Empty });
+            Find<Button>(root, name).PerformClick();
         }
 
         private ColorMapControl ShowColorMap()
@@ -248,13 +247,14 @@ namespace qualelia.Tests
             var profiler = new Profiler(@"Software\qualelia\Tests\Folders" + Guid.NewGuid().ToString("N"));
             profiler.WriteProfileString(string.Empty, "ChosenFolder1", "/tmp/old");
             owner.Show();
-            // Added (and so given a window) at once, so the history reaches the combo on the form's thread.
             var picker = new FolderBrowserControl(owner, profiler, "Pick", "/tmp/first");
-            owner.Controls.Add(picker);
             ComboBox combo = picker.Controls.OfType<ComboBox>().First();
-            // Saving waits until the history has been loaded (the control's loading state).
+            // Saving waits until the history has been loaded (the control's loading state). The
+            // control is added only then: a load ending while its window is being made fills the
+            // combo from two threads at once.
             var state = typeof(FolderBrowserControl).GetField("bLoadingHistory", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
             Pump(() => (int)state.GetValue(picker) == 2);
+            owner.Controls.Add(picker);
             Assert.Equal(new[] { "/tmp/first", "/tmp/old" }, combo.Items.Cast<string>());
 
             combo.Text = "/tmp/new";

@@ -137,6 +137,22 @@ namespace qualelia.Tests.ViewUtility
         }
 
         [Fact]
+        public void PasswordEditHidesThePasswordAndTakesTypedOnes()
+        {
+            using (var edit = new PasswordEdit { Password = "secret" })
+            {
+                int changed = 0;
+                edit.PasswordChanged += (s, e) => changed++;
+                Assert.NotEqual("secret", edit.MainControl.Text);
+                Assert.True(edit.MainControl.UseSystemPasswordChar);
+
+                edit.MainControl.Text = "typed";
+                Assert.Equal("typed", edit.Password);
+                Assert.Equal(1, changed);
+            }
+        }
+
+        [Fact]
         public void GridLayoutIsSavedLoadedAndReset()
         {
             var view = new GridView();
