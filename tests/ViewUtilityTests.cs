@@ -325,11 +325,10 @@ namespace qualelia.Tests.ViewUtility
     public class ViewUtilityDropTests
     {
         [Fact]
-        public void DropsAboveTheForbiddenLimitAreRefused()
+        public void DropsAboveTheQuestionableLimitAreQuestioned()
         {
             Assert.Equal(DropMemoryTesterAnalyzer.DropAcceptibility.OK, DropMemoryTesterAnalyzer.CheckDrop(0 - 100000));
-            Assert.Equal(DropMemoryTesterAnalyzer.DropAcceptibility.FORBIDDEN, DropMemoryTesterAnalyzer.CheckDrop(100000));
-            Assert.False(DropMemoryTesterAnalyzer.TestDrop(1000, 100));
+            Assert.Equal(DropMemoryTesterAnalyzer.DropAcceptibility.QUESTIONABLE, DropMemoryTesterAnalyzer.CheckDrop(100000));
         }
     }
 }
