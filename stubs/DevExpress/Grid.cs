@@ -1183,6 +1183,7 @@ namespace DevExpress.XtraGrid.Views.Grid
         private void OnDataError(object sender, DataGridViewDataErrorEventArgs e)
         {
             e.ThrowException = false;
+            RaiseInvalidValueException(e.Exception, Grid.IsCurrentCellInEditMode ? Grid.EditingControl?.Text : null);
         }
     }
 }

@@ -366,7 +366,6 @@ namespace DevExpress.XtraGrid.Views.Grid
                 hookedGrid.MouseUp -= OnGridMouseUp;
                 hookedGrid.KeyDown -= OnGridKeyDown;
                 hookedGrid.MouseDoubleClick -= OnGridMouseDoubleClick;
-                hookedGrid.DataError -= OnGridDataError;
             }
             hookedGrid = grid;
             grid.SelectionChanged += OnGridSelectionChanged;
@@ -375,7 +374,6 @@ namespace DevExpress.XtraGrid.Views.Grid
             grid.MouseUp += OnGridMouseUp;
             grid.KeyDown += OnGridKeyDown;
             grid.MouseDoubleClick += OnGridMouseDoubleClick;
-            grid.DataError += OnGridDataError;
             ApplyHookedOptions();
         }
 
@@ -402,11 +400,6 @@ namespace DevExpress.XtraGrid.Views.Grid
             GridColumn column = ColumnAt(e.ColumnIndex);
             if (IsValidRowHandle(e.RowIndex))
                 cellValueChanged?.Invoke(this, new CellValueChangedEventArgs(e.RowIndex, column, GetRowCellValue(e.RowIndex, column)));
-        }
-
-        private void OnGridDataError(object sender, DataGridViewDataErrorEventArgs e)
-        {
-            RaiseInvalidValueException(e.Exception, hookedGrid.IsCurrentCellInEditMode ? hookedGrid.EditingControl?.Text : null);
         }
 
         /// <summary>Column headers dragged to another place: the columns take the new order as VisibleIndex.</summary>
