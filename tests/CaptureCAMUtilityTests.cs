@@ -4,6 +4,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using Microsoft.Win32;
 using qualelia.CaptureCAM.Utility;
 using qualelia.Logging;
 using qualelia.Logging.Loggers;
@@ -141,6 +142,31 @@ namespace qualelia.Tests
             Assert.Equal("[WARNING] port 9191 taken", lines[2]);
             Assert.StartsWith("[EXCEPTION] while testing: System.InvalidOperationException: boom", lines[3]);
             Assert.Equal(4, lines.Length);
+        }
+
+        [Fact]
+        public void LogFileSizeFromTheRegistryRollsTheFileOver()
+        {
+            const string key = "Software\\qualelia\\qualeliaCapture-CAM";
+            var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".txt");
+            FileLogger logger = Logger.CreateFileLogger(path, "{msg}");
+            Registry.LocalMachine.CreateSubKey(key).SetValue("MaxLogFileSize", 1, RegistryValueKind.DWord);
+            try
+            {
+                logger.SetMaximumFileSize();
+            }
+            finally
+            {
+                Registry.LocalMachine.CreateSubKey(key).DeleteValue("MaxLogFileSize");
+            }
+            Assert.True(logger.UseMaximumFileSize);
+            Assert.Equal(1024, logger.MaximumFileSize);
+            logger.Open();
+            for (int i = 0; i < 40; i++)
+                logger.Submit(new Event(Level.Info, new string('x', 40)));
+            logger.Close();
+            Assert.True(File.Exists(path + ".1"));
+            Assert.True(new FileInfo(path).Length < 1024);
         }
 
         [Fact]

@@ -42,15 +42,4 @@ namespace qualelia.Logging
             LogFormat(Level.Debug, format, args);
         }
     }
-
-    /// <summary>
-    /// Logs an exception without letting logging errors escape.
-    /// </summary>
-    public static class Logging
-    {
-        public static void HandleSilent(Exception ex, string message)
-        {
-            qualelia.CaptureCAM.Utility.Logging.HandleSilent(ex, message);
-        }
-    }
 }
