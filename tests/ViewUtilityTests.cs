@@ -91,6 +91,16 @@ namespace qualelia.Tests.ViewUtility
             Assert.True(b.HasEqualSettings(a));
             Assert.False(new SampleSettings { Folder = new Path("q") }.HasEqualSettings(a));
         }
+
+        [Fact]
+        public void CopyToAndCompareKeepADynValueText()
+        {
+            var a = new SampleSettings { Limit = new DynValueTextSettings(0, "copied") };
+            var b = new SampleSettings();
+            a.CopyTo(b);
+            Assert.Equal("copied", Assert.IsType<DynValueTextSettings>(b.Limit).DefaultText);
+            Assert.False(new SampleSettings { Limit = new DynValueTextSettings(0, "other") }.HasEqualSettings(a));
+        }
     }
 
     public class ViewUtilityXmlHelperTests
