@@ -29,7 +29,12 @@ namespace qualelia.CaptureCAM.HMI
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
             using (StatusContext context = new StatusContext(bShowForm, bToggleAutoStart))
-                Application.Run(context);
+            {
+                // A context that exited while it was made (it started the elevated copy for
+                // /toggle_auto) raised its exit before any message loop could see it.
+                if (!context.HasExited)
+                    Application.Run(context);
+            }
         }
 
         internal static void ParseArgs(string[] args, out bool bShowForm, out bool bToggleAutoStart)

@@ -42,6 +42,11 @@ namespace qualelia.CaptureCAM.HMI
 
         public bool HasCameras { get { return manager.Cameras.Count > 0; } }
 
+        /// <summary>
+        /// True once the context has exited, also when that happened before its message loop ran.
+        /// </summary>
+        internal bool HasExited { get; private set; }
+
         public StatusContext(bool bShowForm, bool bToggleAutoStart)
         {
             StartLogging();
@@ -157,6 +162,7 @@ namespace qualelia.CaptureCAM.HMI
             }
             notifyIcon.Visible = false;
             StopLogging();
+            HasExited = true;
             base.ExitThreadCore();
         }
 
