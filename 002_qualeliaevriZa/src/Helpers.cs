@@ -433,10 +433,11 @@ namespace qualelia.evriZa
                     var serverLicenses = new string[]{ "Capture 60", "Capture 180", "Capture 480", "Capture 960", "Capture 1440" };
                     // The option 91 value picks a server licence name: values above 10 show the
                     // first entry, otherwise the index is value/2-1, so 2 gives "Capture 60", 4
-                    // gives "Capture 180" and 10 gives "Capture 1440". An odd value gives the
-                    // rounded-down index and a value below 2 the first entry.
+                    // gives "Capture 180" and 10 gives "Capture 1440". An odd value or one below 2
+                    // gives index -1 or a rounded-down index, and -1 throws into the outer catch,
+                    // which reports the server as not found.
                     string option91Text = serverLicenses[LicenseInfo.GetOptionValue(options, 91) > 10
-                            ? 0 : Math.Max(0, LicenseInfo.GetOptionValue(options, 91) / 2 - 1)];
+                            ? 0 : (LicenseInfo.GetOptionValue(options, 91) / 2 - 1)];
                     writer.WriteElementString("ServerLicense", option91Text);
 
                     writer.WriteStartElement("Options");

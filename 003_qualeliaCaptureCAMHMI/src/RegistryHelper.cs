@@ -23,7 +23,7 @@ namespace qualelia.CaptureCAM.HMI
         public static int GetPortNr()
         {
             object obj = GetRegValue(AppPath, "PortNr");
-            if (obj is int)
+            if (obj != null)
                 return (int)obj;
             return 9191;
         }
@@ -62,7 +62,7 @@ namespace qualelia.CaptureCAM.HMI
         public static int GetPdaPortNr()
         {
             object obj = GetRegValue(AppPath, "PdaPortNr");
-            if (obj is int)
+            if (obj != null)
                 return (int)obj;
             return 9892;
         }
