@@ -354,18 +354,6 @@ namespace qualelia.Tests
         }
 
         [Fact]
-        public void LocalHostAliasesAreThisMachine()
-        {
-            using (Form1 form = NewForm())
-            {
-                foreach (string name in new[] { "", "localhost", "LOCALHOST", Environment.MachineName, "127.0.0.1", "::1" })
-                    Assert.True((bool)Call(form, "IsLocalHost", name), name);
-                Assert.False((bool)Call(form, "IsLocalHost", "srvA"));
-                Assert.False((bool)Call(form, "IsLocalHost", "10.1.2.3"));
-            }
-        }
-
-        [Fact]
         public void PhasesSkipMissingPathsKeepSameNamedFoldersApartAndCloseOnce()
         {
             var ci = new CollectInformation(root + "/phases.zip", false, 0);

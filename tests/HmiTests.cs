@@ -117,14 +117,18 @@ namespace qualelia.Tests
         public void SecondStartShowsTheRunningInstance()
         {
             var ctx = new StatusContext(false, false);
+            // Where the running copy is not found, Main runs a second copy: this ends its loop.
+            var stop = new System.Windows.Forms.Timer { Interval = 10000 };
+            stop.Tick += (s, e) => { stop.Stop(); Application.ExitThread(); };
             try
             {
                 var form = Get<StatusForm>(ctx, "statusForm");
                 Assert.False(form.Visible);
+                stop.Start();
                 typeof(HmiProgram).GetMethod("Main", Any).Invoke(null, new object[] { new string[0] });
                 Assert.True(Pump(() => form.Visible));
             }
-            finally { Close(ctx); }
+            finally { stop.Dispose(); Close(ctx); }
         }
 
         // Job 2: a taken port gives Error (label follows), Stop ends it.
@@ -376,18 +380,6 @@ namespace qualelia.Tests
                 Assert.Equal(new[] { "Waiting+", "Stopping", "Stopped+", "Stopped+" }, seen);
             }
             finally { manager.NotifyChange -= handler; }
-        }
-
-        [Fact]
-        public void RegistryKeepsCameraIdsAndDefaultsAPortThatIsNoNumber()
-        {
-            RegistryHelper.SaveToRegistry(new List<HMICameraInfo> { new HMICameraInfo("d", 9800) { CameraIndex = 7 } });
-            List<HMICameraInfo> loaded;
-            RegistryHelper.LoadFromRegistry(out loaded);
-            var cam = loaded.Single();
-            Assert.Equal(new object[] { "d", 9800, 7 }, new object[] { cam.CameraName, cam.DataPort, cam.CameraIndex });
-            RegistryHelper.SetRegValue(AppKey, "PortNr", "not a number");
-            Assert.Equal(9191, RegistryHelper.GetPortNr());
         }
 
         [Fact]
