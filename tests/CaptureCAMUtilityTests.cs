@@ -1,10 +1,16 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
+using System.Drawing;
+using System.Drawing.Imaging;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Runtime.InteropServices;
 using System.Threading;
+using System.Threading.Tasks;
 using qualelia.CaptureCAM.Utility;
+using qualelia.CaptureCAM.Utility.WinAPI;
 using qualelia.Logging;
 using qualelia.Logging.Loggers;
 using Xunit;
@@ -26,6 +32,17 @@ namespace qualelia.Tests
         }
 
         [Fact]
+        public void RateMeterAveragesTheBytesOverItsWindow()
+        {
+            var meter = new BitrateCalculator(TimeSpan.FromMilliseconds(200));
+            meter.Add(100);
+            // One sample is spread over the whole window: 100 bytes in 0.2 s.
+            Assert.Equal(500f, meter.BitrateEx.Bps);
+            Thread.Sleep(300);
+            Assert.Equal(0f, meter.BitrateEx.Bps);
+        }
+
+        [Fact]
         public void BufferPoolAllocatesFreesAndRefusesPastItsPages()
         {
             var pool = new CBufferPool(1024, 4096, 1);
@@ -39,6 +56,41 @@ namespace qualelia.Tests
             Assert.Throws<Exception>(() => pool.Allocate(10 * 4096 + 1));
             pool.Close();
             Assert.Null(pool.Allocate(1).Array);
+        }
+
+        [Fact]
+        public void StreamingPoolIsTheOneLastCreated()
+        {
+            CStreamingBuffers.Create(1024, 4096, 1, "cam");
+            CStreamingBuffers first = CStreamingBuffers.Instance;
+            Assert.Equal(4096, first.Allocate(4096).Count);
+            CStreamingBuffers.Create(1024, 4096, 1, "cam");
+            Assert.Equal(4096, CStreamingBuffers.Instance.Allocate(4096).Count);
+            Assert.Null(first.Allocate(1).Array);
+            first.Close();
+            CStreamingBuffers.Instance.Close();
+        }
+
+        [Fact]
+        public void TripleBufferSendsTheNewestFrameAndWritesBesideTheOneSent()
+        {
+            var frames = new TripleBuffer();
+            frames.SetBufferSize(2);
+            Action<byte> write = b =>
+            {
+                ArraySegment<byte> slot = frames.StartWrite();
+                slot.Array[slot.Offset] = b;
+                frames.FinishWrite(1);
+            };
+            write(1);
+            ArraySegment<byte> sending = frames.StartSend();
+            write(2);
+            write(3);
+            Assert.Equal(new byte[] { 1 }, sending.ToArray());
+            frames.FinishSend();
+            Assert.Equal(new byte[] { 3 }, frames.StartSend().ToArray());
+            frames.FinishSend();
+            Assert.Equal(0, frames.StartSend().Count);
         }
 
         [Fact]
@@ -85,6 +137,77 @@ namespace qualelia.Tests
         {
             var bytes = ObjectSerializer.ObjectToByteArray(new[] { true, false });
             Assert.Equal(new[] { true, false }, (bool[])ObjectSerializer.ByteArrayToObject(bytes));
+        }
+
+        [Fact]
+        public void DelaysEndAndEndEarlyOnCancel()
+        {
+            Assert.True(Parallellism.Delay(50).Wait(5000));
+            var cancel = new CancellationTokenSource();
+            // The polling delay ends at the time asked: one 100 ms poll, then the 90 ms left.
+            var watch = Stopwatch.StartNew();
+            Assert.True(Parallellism.Delay(190, cancel.Token).Wait(5000));
+            Assert.InRange(watch.ElapsedMilliseconds, 180, 1000);
+            Task waiting = Parallellism.Delay(10000, cancel.Token);
+            cancel.Cancel();
+            Assert.True(waiting.Wait(2000));
+        }
+
+        [Fact]
+        public void SaveBmpWritesTheEncodedImage()
+        {
+            var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".png");
+            byte[] png;
+            using (var image = new Bitmap(2, 1))
+            using (var stream = new MemoryStream())
+            {
+                image.SetPixel(1, 0, Color.Red);
+                image.Save(stream, ImageFormat.Png);
+                png = stream.ToArray();
+            }
+            Assert.True(png.SaveBmp(path));
+            using (var saved = new Bitmap(path))
+                Assert.Equal(Color.Red.ToArgb(), saved.GetPixel(1, 0).ToArgb());
+            Assert.False(new byte[] { 1, 2, 3 }.SaveBmp(path + "2"));
+        }
+
+        [Fact]
+        public void PickerScopesSplitTheStartingScopeFromTheOthers()
+        {
+            ADScope.DSOP_SCOPE_INIT_INFO[] scopes = ADScope.CreateScopeInfos(ADScope.Scope.Workgroup,
+                ADScope.Scope.Workgroup | ADScope.Scope.GlobalCatalog, ADScope.ObjectType.Users);
+            // Workgroup starts with the Users button; the global catalog follows without the starting bit.
+            Assert.Equal(2, scopes.Length);
+            Assert.Equal(new uint[] { 0x80, 0x41, 0x10, 0x40 }, new[] { scopes[0].flType, scopes[0].flScope, scopes[1].flType, scopes[1].flScope });
+            // Users in both modes; downlevel, users with the built-in groups left out.
+            Assert.Equal(new uint[] { 2, 0x80008001 }, new[] { scopes[1].FilterFlags.Uplevel.flBothModes, scopes[1].FilterFlags.flDownlevel });
+        }
+
+        [Fact]
+        public void CopyDataBlockIsDecodedWhenItHasTheDataLayout()
+        {
+            var sent = new ServiceManagerDataTransmitter.Data { IsError = true, ErrorCode = 5, Message = "access denied" };
+            int size = Marshal.SizeOf(sent);
+            IntPtr data = Marshal.AllocHGlobal(size), block = Marshal.AllocHGlobal(3 * IntPtr.Size);
+            try
+            {
+                // A sender's COPYDATASTRUCT: dwData, cbData, lpData.
+                Marshal.StructureToPtr(sent, data, false);
+                Marshal.WriteIntPtr(block, IntPtr.Zero);
+                Marshal.WriteInt32(block, IntPtr.Size, size);
+                Marshal.WriteIntPtr(block, 2 * IntPtr.Size, data);
+                var message = System.Windows.Forms.Message.Create(IntPtr.Zero, qualeliaMessages.WM_COPYDATA, IntPtr.Zero, block);
+                ServiceManagerDataTransmitter.Data got;
+                Assert.True(ServiceManagerDataTransmitter.TryGetData(message, out got));
+                Assert.Equal(new object[] { true, 5, false, "access denied" }, new object[] { got.IsError, got.ErrorCode, got.IsFinished, got.Message });
+                Marshal.WriteInt32(block, IntPtr.Size, size - 4);
+                Assert.False(ServiceManagerDataTransmitter.TryGetData(message, out got));
+            }
+            finally
+            {
+                Marshal.FreeHGlobal(data);
+                Marshal.FreeHGlobal(block);
+            }
         }
 
         [Fact]

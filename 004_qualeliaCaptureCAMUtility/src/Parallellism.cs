@@ -72,11 +72,12 @@ namespace qualelia.CaptureCAM.Utility
                 else if (remainingTime > 0)
                 {
                     // Counts the delay down by one interval per tick; once under one interval the
-                    // count is set to zero, so the following tick completes the task.
+                    // next tick waits the time left (a timer needs at least 1 ms) and the count is
+                    // set to zero, so that tick completes the task.
                     remainingTime -= MinDelayMilliSeconds;
                     if (remainingTime < MinDelayMilliSeconds)
                     {
-                        timer.Interval = MinDelayMilliSeconds - remainingTime;
+                        timer.Interval = Math.Max(1, remainingTime);
                         remainingTime = 0;
                     }
                     timer.Start();
