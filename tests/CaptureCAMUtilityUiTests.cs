@@ -6,6 +6,10 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
+using DevExpress.LookAndFeel;
+using DevExpress.Skins;
+using DevExpress.XtraBars;
+using DevExpress.XtraBars.Ribbon;
 using qualelia.CaptureCAM.Utility;
 using qualelia.CaptureCAM.Utility.Controls;
 using qualelia.CaptureCAM.Utility.Domain;
@@ -282,6 +286,100 @@ namespace qualelia.Tests
             }
             // Disposing the control clears the extension list: every file is listed.
             Assert.Equal(new[] { "a.txt", "b.log" }, ((IEnumerable<string>)converter.ConvertTo(dir, typeof(string[]))).OrderBy(n => n));
+        }
+
+        private class FullScreenHost : IFullScreen
+        {
+            public RibbonPage[] Pages { get; } = { new RibbonPage { Text = "Live" }, new RibbonPage { Text = "Replay" } };
+            public RibbonPageCategory[] Categories { get; } = { new RibbonPageCategory() };
+            public BarButtonItem MoveButton { get; } = new BarButtonItem { Caption = "Move" };
+            public readonly List<string> Calls = new List<string>();
+
+            public void StartMove()
+            {
+                Calls.Add("move");
+            }
+        }
+
+        [Fact]
+        public void FullScreenRibbonTakesTheHostsPagesAndItsMoveButtonStartsTheMoveFirst()
+        {
+            var host = new FullScreenHost();
+            var group = new RibbonPageGroup();
+            group.ItemLinks.Add(host.MoveButton);
+            host.Pages[0].AddGroup(group);
+            using (var ribbon = new RibbonControlEx())
+            {
+                ribbon.AttachFullScreenHandler(host);
+                Assert.Equal(host.Pages, ribbon.Pages.Cast<RibbonPage>());
+                Assert.Equal(host.Categories, ribbon.PageCategories.Cast<RibbonPageCategory>());
+                Assert.Same(host.Pages[0], ribbon.SelectedPage);
+                Assert.False(group.ShowCaptionButton);
+
+                // A press on the page tabs, then one on the move button (the first item under them).
+                ribbon.MouseDown += (s, e) => host.Calls.Add("down");
+                var press = typeof(Control).GetMethod("OnMouseDown", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+                press.Invoke(ribbon, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0) });
+                press.Invoke(ribbon, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 5, 30, 0) });
+                Assert.Equal(new[] { "down", "move", "down" }, host.Calls);
+            }
+        }
+
+        [Fact]
+        public void CheckBoxCaptionIsDrawnRightOfItsImageTheSameOnEveryPaint()
+        {
+            var image = new Bitmap(10, 10);
+            using (Graphics g = Graphics.FromImage(image))
+                g.Clear(Color.Red);
+            var check = new CheckEditEx { Image = image, ForeColor = Color.Blue, BackColor = Color.White, Size = new Size(150, 20) };
+            check.Properties.Caption = "Autostart";
+            owner.Controls.Add(check);
+            owner.Show();
+            Func<Bitmap> paint = () =>
+            {
+                var shot = new Bitmap(check.Width, check.Height);
+                check.DrawToBitmap(shot, new Rectangle(Point.Empty, check.Size));
+                return shot;
+            };
+            Bitmap first = paint(), second = paint();
+            var red = new List<int>();
+            var blue = new List<int>();
+            for (int x = 0; x < first.Width; x++)
+                for (int y = 0; y < first.Height; y++)
+                {
+                    Color c = first.GetPixel(x, y);
+                    Assert.Equal(c, second.GetPixel(x, y));
+                    if (c.R > 200 && c.G < 60 && c.B < 60)
+                        red.Add(x);
+                    else if (c.B > c.R + 60 && c.B > c.G + 60)
+                        blue.Add(x);
+                }
+            Assert.Equal(10, red.Max() - red.Min() + 1);
+            Assert.NotEmpty(blue);
+            Assert.True(blue.Min() > red.Max(), "caption starts at " + blue.Min() + ", image ends at " + red.Max());
+        }
+
+        [Fact]
+        public void QualeliaColoursReachTheSkinElements()
+        {
+            // The track bar thumb's art: a grey frame around white.
+            var thumb = new Bitmap(8, 8);
+            using (Graphics g = Graphics.FromImage(thumb))
+            {
+                g.Clear(Color.White);
+                g.DrawRectangle(Pens.Gray, 0, 0, 7, 7);
+            }
+            Skin editors = EditorsSkins.GetSkin(UserLookAndFeel.Default);
+            editors[EditorsSkins.SkinTrackBarThumb].SetActualImage(thumb, true);
+
+            FormSkinManager.ApplyQualeliaColors();
+
+            var appButton = (Bitmap)RibbonSkins.GetSkin(UserLookAndFeel.Default)[RibbonSkins.SkinApplicationButton2010].GetActualImage();
+            Assert.Equal(FormSkinManager.QualeliaColors.Orange.ToArgb(), appButton.GetPixel(3, 3).ToArgb());
+            Assert.Equal(FormSkinManager.QualeliaColors.Green.ToArgb(), ((Bitmap)editors[EditorsSkins.SkinProgressChunk].GetActualImage()).GetPixel(3, 3).ToArgb());
+            var newThumb = (Bitmap)editors[EditorsSkins.SkinTrackBarThumb].GetActualImage();
+            Assert.Equal(FormSkinManager.QualeliaColors.Green.ToArgb(), newThumb.GetPixel(0, 3).ToArgb());
+            Assert.Equal(Color.White.ToArgb(), newThumb.GetPixel(3, 3).ToArgb());
         }
     }
 
