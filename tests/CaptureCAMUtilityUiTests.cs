@@ -241,6 +241,33 @@ namespace qualelia.Tests
             Assert.False(map.CanAdd || map.CanRemove || map.CanUndo || map.CanMoveDown);
         }
 
+        /// <summary>The focused temperature cell of the map's grid, in edit when the grid lets it.</summary>
+        private static DataGridView EditTemperature(ColorMapControl map)
+        {
+            DataGridView cells = Find<DevExpress.XtraGrid.GridControl>(map, "grid").Controls.OfType<DataGridView>().Single();
+            cells.Focus();
+            cells.CurrentCell = cells["colCode", 0];
+            cells.BeginEdit(true);
+            return cells;
+        }
+
+        [Fact]
+        public void UnchangedTemperatureCellIsLeftWithEnter()
+        {
+            DataGridView cells = EditTemperature(ShowColorMap());
+            Assert.Equal("100", cells.EditingControl.Text);
+            ViewUtility.Keyboard.Press(cells.EditingControl, Keys.Enter);
+            Assert.False(cells.IsCurrentCellInEditMode);
+        }
+
+        [Fact]
+        public void ReadOnlyColourMapCellsTakeNoEdits()
+        {
+            ColorMapControl map = ShowColorMap();
+            map.ReadOnly = true;
+            Assert.False(EditTemperature(map).IsCurrentCellInEditMode);
+        }
+
         [Fact]
         public void FolderHistoryComesFromTheProfilerAndIsSavedOnClose()
         {

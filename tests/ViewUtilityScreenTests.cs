@@ -41,6 +41,18 @@ namespace qualelia.Tests.ViewUtility
         public IEnumerable<CultureInfo> GetMostCommonCultures() => new[] { CultureInfo.GetCultureInfo("en"), CultureInfo.GetCultureInfo("fr") };
     }
 
+    internal static class Keyboard
+    {
+        /// <summary>Presses a key in the focused control as the message loop hands it on.</summary>
+        public static void Press(Control focused, Keys key)
+        {
+            Message m = Message.Create(focused.Handle, 0x100, (IntPtr)key, IntPtr.Zero);
+            if (!focused.PreProcessMessage(ref m))
+                typeof(Control).GetMethod("WndProc", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(focused, new object[] { m });
+            Application.DoEvents();
+        }
+    }
+
     public class ViewUtilityScreenTests
     {
         private static T Field<T>(object o, string name) =>

@@ -920,7 +920,7 @@ namespace DevExpress.XtraGrid.Views.Grid
                 gridColumn.FillWeight = Math.Max(1, column.Width);
                 gridColumn.Width = Math.Max(5, column.Width);
                 gridColumn.SortMode = DataGridViewColumnSortMode.Programmatic;
-                gridColumn.ReadOnly = !OptionsBehavior.Editable || !column.OptionsColumn.AllowEdit;
+                gridColumn.ReadOnly = !column.OptionsColumn.AllowEdit;
                 PropertyDescriptor property = ItemProperties != null && column.FieldName != null ? ItemProperties.Find(column.FieldName, true) : null;
                 if (property != null)
                     gridColumn.ValueType = property.PropertyType;
@@ -1122,6 +1122,11 @@ namespace DevExpress.XtraGrid.Views.Grid
 
         private void OnCellBeginEdit(object sender, DataGridViewCellCancelEventArgs e)
         {
+            if (!OptionsBehavior.Editable)
+            {
+                e.Cancel = true;
+                return;
+            }
             GridColumn column = ColumnAt(e.ColumnIndex);
             CustomRowCellEditEventArgs args = new CustomRowCellEditEventArgs(e.RowIndex, column, column.ColumnEdit ?? defaultEdit);
             CustomRowCellEditEventHandler handler = CustomRowCellEdit;
@@ -1133,6 +1138,10 @@ namespace DevExpress.XtraGrid.Views.Grid
 
         private void OnEditingControlShowing(object sender, DataGridViewEditingControlShowingEventArgs e)
         {
+            // The text box holds the value, not its display text.
+            DataGridViewCell cell = Grid.CurrentCell;
+            if (e.Control is TextBox && cell != null)
+                e.Control.Text = Convert.ToString(GetRowCellValue(cell.RowIndex, ColumnAt(cell.ColumnIndex)));
             if (activeEdit != null && activeEdit.Appearance.Options.UseFont)
                 e.CellStyle.Font = activeEdit.Appearance.Font;
             if (activeEdit != null && activeEdit.Appearance.Options.UseForeColor)
