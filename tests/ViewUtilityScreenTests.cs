@@ -12,6 +12,7 @@ using qualelia.Client.View.Plr.SettingSupport.SettingBinders;
 using qualelia.View.Utility;
 using qualelia.View.Utility.SettingSupport;
 using qualelia.View.Utility.UserStrings.UI;
+using qualelia.View.Utility.UserStrings.UI.GridEdit;
 using Xunit;
 
 namespace qualelia.Tests.ViewUtility
@@ -185,6 +186,44 @@ namespace qualelia.Tests.ViewUtility
             serializer.Reset();
             new GridLayoutSerializer(view, 2).LoadLayout(xml);
             Assert.Equal(50, view.Columns["A"].Width);
+        }
+
+        public class Caption
+        {
+            public UserString Text { get; set; } = new UserString("plain", false);
+        }
+
+        [Fact]
+        public void GridCellPicksADictionaryStringInItsColumnsEditor()
+        {
+            var dict = new MemoryDictionary();
+            dict.AddCulture("en", null);
+            dict.UpdateString("en", "Title", "The title");
+            var host = new TestHost();
+            host.Services[typeof(IUserStringDictionary)] = dict;
+            var rows = new List<Caption> { new Caption() };
+            using (var form = new Form())
+            {
+                var view = new GridView();
+                var column = new GridColumn { FieldName = "Text" };
+                view.Columns.Add(column);
+                var grid = new DevExpress.XtraGrid.GridControl { MainView = view, DataSource = rows, Dock = DockStyle.Fill };
+                UserStringRepositoryItem.AttachRepositoryItem(view, column, host, true);
+                form.Controls.Add(grid);
+                form.Show();
+
+                view.FocusedRowHandle = 0;
+                view.ShowEditor();
+                var edit = grid.Controls.OfType<UserStringGridEdit>().Single();
+                Assert.Equal(rows[0].Text, edit.EditValue);
+                edit.ShowPopup();
+                var list = edit.PopupWindow.Controls.OfType<ListBox>().Single();
+                list.SelectedItem = new UserString("Title", true);
+                Keyboard.Press(list, Keys.Enter);
+                Keyboard.Press(edit, Keys.Enter);
+                Assert.Equal(new UserString("Title", true), rows[0].Text);
+                Assert.Empty(grid.Controls.OfType<UserStringGridEdit>());
+            }
         }
     }
 }

@@ -1,7 +1,8 @@
 // Stand-in for the DevExpress WinForms suite (not served by any registry here): the data grid
 // (DevExpress.XtraGrid and its Columns/Views namespaces, DevExpress.Data). A GridControl shows the rows of
 // its DataSource list in a virtual-mode DataGridView: a column per visible grid column, sorted by the
-// view's SortInfo; row handles are the row positions on screen.
+// view's SortInfo; row handles are the row positions on screen. A cell is edited in the DataGridView's text
+// box, or, for a repository item with an editor of its own, in the editor the item makes, laid over the cell.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -10,6 +11,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using DevExpress.Data;
 using DevExpress.Utils;
+using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Controls;
 using DevExpress.XtraEditors.Repository;
 using DevExpress.XtraGrid.Columns;
@@ -180,6 +182,18 @@ namespace DevExpress.XtraGrid
                 RefreshDataSource();
             else if (IsHandleCreated)
                 BeginInvoke(new MethodInvoker(RefreshDataSource));
+        }
+
+        /// <summary>In a cell's repository editor, Enter ends the edit and Escape drops it.</summary>
+        protected override bool ProcessDialogKey(Keys keyData)
+        {
+            GridView view = mainView as GridView;
+            if (view != null && view.ItemEditor != null && (keyData == Keys.Enter || keyData == Keys.Escape))
+            {
+                view.HideItemEditor(keyData == Keys.Enter);
+                return true;
+            }
+            return base.ProcessDialogKey(keyData);
         }
 
         public void BeginInit()
@@ -821,6 +835,8 @@ namespace DevExpress.XtraGrid.Views.Grid
         private readonly GridOptionsView optionsView = new GridOptionsView();
         private readonly RepositoryItemTextEdit defaultEdit = new RepositoryItemTextEdit();
         private RepositoryItem activeEdit;
+        private BaseEdit itemEditor;
+        private int itemEditorRow, itemEditorColumn;
         private GridColumn focusedColumn;
         private int focusedRowHandle = GridControl.InvalidRowHandle;
 
@@ -1033,7 +1049,12 @@ namespace DevExpress.XtraGrid.Views.Grid
             if (e.RowIndex < 0 || column == null)
                 return;
             FormatInfo format = !column.DisplayFormat.IsEmpty ? column.DisplayFormat : column.ColumnEdit != null ? column.ColumnEdit.DisplayFormat : null;
-            if (format != null && !format.IsEmpty && e.Value != null)
+            if (HasOwnEditor(column.ColumnEdit))
+            {
+                e.Value = column.ColumnEdit.GetDisplayText(format, e.Value);
+                e.FormattingApplied = true;
+            }
+            else if (format != null && !format.IsEmpty && e.Value != null)
             {
                 e.Value = format.GetDisplayText(e.Value);
                 e.FormattingApplied = true;
@@ -1134,6 +1155,67 @@ namespace DevExpress.XtraGrid.Views.Grid
                 handler(this, args);
             activeEdit = args.RepositoryItem;
             e.Cancel = !RaiseShowingEditor();
+            if (!e.Cancel && HasOwnEditor(activeEdit))
+            {
+                e.Cancel = true;
+                ShowItemEditor(e.RowIndex, e.ColumnIndex);
+            }
+        }
+
+        /// <summary>
+        /// Whether the cells of the item are edited in the editor the item makes: all but the text, memo,
+        /// spin and colour items, which the grid's text box and colour picker edit.
+        /// </summary>
+        private static bool HasOwnEditor(RepositoryItem item)
+        {
+            return item is RepositoryItemButtonEdit && !(item is RepositoryItemSpinEdit) && !(item is RepositoryItemColorEdit);
+        }
+
+        internal BaseEdit ItemEditor
+        {
+            get { return itemEditor; }
+        }
+
+        /// <summary>Lays the item's own editor, holding the cell's value, over the cell in the grid control and focuses it.</summary>
+        private void ShowItemEditor(int row, int column)
+        {
+            DataGridView grid = Grid;
+            BaseEdit editor = activeEdit.CreateEditor();
+            if (editor == null)
+                return;
+            Rectangle bounds = grid.GetCellDisplayRectangle(column, row, false);
+            bounds.Offset(grid.Location);
+            editor.Bounds = bounds;
+            editor.EditValue = GetRowCellValue(row, ColumnAt(column));
+            editor.Leave += delegate { HideItemEditor(true); };
+            itemEditor = editor;
+            itemEditorRow = row;
+            itemEditorColumn = column;
+            GridControl.Controls.Add(editor);
+            editor.BringToFront();
+            if (!editor.SelectNextControl(null, true, true, true, false))
+                editor.Focus();
+        }
+
+        /// <summary>Closes the cell's repository editor, first writing its value to the cell when <paramref name="post"/> is set.</summary>
+        internal void HideItemEditor(bool post)
+        {
+            BaseEdit editor = itemEditor;
+            if (editor == null)
+                return;
+            itemEditor = null;
+            DataGridView grid = Grid;
+            ButtonEdit buttonEdit = editor as ButtonEdit;
+            if (post && buttonEdit != null)
+                buttonEdit.CommitText();
+            if (post && itemEditorRow < grid.RowCount && itemEditorColumn < grid.ColumnCount)
+                grid[itemEditorColumn, itemEditorRow].Value = editor.EditValue;
+            if (editor.ContainsFocus)
+                grid.Focus();
+            GridControl.Controls.Remove(editor);
+            editor.Dispose();
+            activeEdit = null;
+            RaiseHiddenEditor();
         }
 
         private void OnEditingControlShowing(object sender, DataGridViewEditingControlShowingEventArgs e)

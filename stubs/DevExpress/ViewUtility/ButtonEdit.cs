@@ -366,7 +366,7 @@ namespace DevExpress.XtraEditors
         }
 
         /// <summary>Ends typing (the editor is left or Enter pressed): ParseEditorValue converts the typed text.</summary>
-        private void CommitText()
+        internal void CommitText()
         {
             if (!textTyped)
                 return;

@@ -114,6 +114,7 @@ namespace DevExpress.XtraGrid.Views.Base
         /// <summary>Ends an open cell edit, keeping the typed value.</summary>
         public void CloseEditor()
         {
+            (this as GridView)?.HideItemEditor(true);
             DataGridView grid = Grid;
             if (grid != null && grid.IsCurrentCellInEditMode)
                 grid.EndEdit();
