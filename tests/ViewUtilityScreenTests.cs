@@ -1,9 +1,13 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
+using System.Drawing;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
+using System.Xml;
+using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Grid;
 using qualelia.Client.Data;
@@ -16,14 +20,96 @@ using Xunit;
 
 namespace qualelia.Tests.ViewUtility
 {
-    /// <summary>The host's side as the library sees it: services by type, no channels.</summary>
+    /// <summary>The host's side as the library sees it: services by type, its data provider, a tree of its channels.</summary>
     internal class TestHost : IViewHost3
     {
         public readonly Dictionary<Type, object> Services = new Dictionary<Type, object>();
         public object GetService(Type serviceType) => Services.TryGetValue(serviceType, out var s) ? s : null;
-        public IDataProvider DataProvider => null;
-        public IChannelTree CreateChannelTree() => null;
+        public IDataProvider DataProvider { get; set; }
+        public IChannelTree CreateChannelTree() => new TestChannelTree("a1", "a2", "d1");
         public string GetChannelIdFromClipboard(IDataObject dataObject) => null;
+    }
+
+    /// <summary>The host's channel names and kinds: a… analog, d… digital, t… text.</summary>
+    internal class TestChannels : IChannelIdParser
+    {
+        public string GetDisplayName(string id) => "Channel " + id;
+        public Image GetImage(string id) => null;
+        public ChannelType GetChannelType(string id) =>
+            id.StartsWith("a") ? ChannelType.Analog : id.StartsWith("d") ? ChannelType.Digital : id.StartsWith("t") ? ChannelType.Text : ChannelType.None;
+    }
+
+    /// <summary>The host's channel tree: a TreeView with a node per channel id; selecting a node picks it.</summary>
+    internal class TestChannelTree : IChannelTree
+    {
+        private readonly TreeView view = new TreeView();
+
+        public TestChannelTree(params string[] ids)
+        {
+            foreach (var id in ids)
+                view.Nodes.Add(id, id);
+            view.AfterSelect += (s, e) => AfterSelect?.Invoke(this, e.Node.Name);
+        }
+
+        public Control Control => view;
+        public ChannelTreeFilter Filter { get; set; }
+        public bool MultiSelect { get; set; }
+        public string SelectedChannel { get => view.SelectedNode?.Name; set => view.SelectedNode = value == null ? null : view.Nodes[value]; }
+        public string AddSpecialNode(string displayText, Image image) => view.Nodes.Add("special" + view.Nodes.Count, displayText).Name;
+        public event ChannelTreeEventHandler AfterSelect;
+        public event ChannelTreeEventHandler DoubleClick;
+    }
+
+    /// <summary>A host's view: a fixed-size panel that keeps the channels added to it.</summary>
+    internal class TestView : IView
+    {
+        public readonly List<string> Channels = new List<string>();
+        public TestView(string name) { ViewName = name; }
+        public Control MainControl { get; } = new Panel { Size = new Size(100, 40) };
+        public string ViewType => "Trend";
+        public string ViewName { get; }
+        public void SaveToXml(XmlTextWriter xmlOut) { }
+        public void SaveToXml(XmlWriter xmlOut) { }
+        public void LoadFromXml(XmlNode xmlIn) { }
+        public void AddChannel(string id) => Channels.Add(id);
+    }
+
+    /// <summary>The host's views, the tree it lists them in (a checkable node per view) and its external-view manager.</summary>
+    internal class TestViews : IViewContainer, IViewTreeRetriever, IViewTree2, IExternalViewManager
+    {
+        private readonly TreeView view = new TreeView { CheckBoxes = true };
+        public readonly List<ContainedView> All = new List<ContainedView>();
+
+        public TestViews(params string[] names)
+        {
+            foreach (var name in names)
+                view.Nodes.Add(AddView(name).Id, name);
+            view.AfterCheck += (s, e) => CheckedChanged?.Invoke(this, EventArgs.Empty);
+        }
+
+        private ContainedView AddView(string name)
+        {
+            var cv = new ContainedView("v" + All.Count, new TestView(name));
+            All.Add(cv);
+            return cv;
+        }
+
+        public IEnumerable<ContainedView> Views => All;
+        public IViewTree CreateViewTree(IViewContainer container) => this;
+        public Control Control => view;
+        public bool IndependentCheckboxes { get; set; }
+        public string[] ViewTypeFilterHide { get; set; }
+        public bool ShowCheckboxes { get; set; }
+        public bool MultiSelect { get; set; }
+        public IEnumerable<string> CheckedViewIds
+        {
+            get => view.Nodes.Cast<TreeNode>().Where(n => n.Checked).Select(n => n.Name).ToList();
+            set { foreach (TreeNode n in view.Nodes) n.Checked = value.Contains(n.Name); }
+        }
+        public event EventHandler CheckedChanged;
+
+        public IView AddExternalView(string viewType) => AddView(viewType).View;
+        public void RemoveExternalViews(IView[] views) => All.RemoveAll(cv => views.Contains(cv.View));
     }
 
     internal class MemoryDictionary : IUserStringDictionary, ILanguageManager
@@ -173,6 +259,213 @@ namespace qualelia.Tests.ViewUtility
             serializer.Reset();
             new GridLayoutSerializer(view, 2).LoadLayout(xml);
             Assert.Equal(50, view.Columns["A"].Width);
+        }
+
+        public class Row
+        {
+            public string Name { get; set; }
+        }
+
+        /// <summary>A host's grid of the rows with the buttons beside it, shown, the third row focused and the second and third selected.</summary>
+        private static (GridView view, ButtonsForGridViewControl buttons) ShowGrid(Form form, BindingList<Row> rows)
+        {
+            var view = new GridView();
+            view.OptionsSelection.MultiSelect = true;
+            var grid = new GridControl { MainView = view, Dock = DockStyle.Fill };
+            view.Columns.Add(new GridColumn { FieldName = "Name", Visible = true });
+            grid.DataSource = rows;
+            form.Controls.Add(grid);
+            var buttons = ButtonsForGridViewControl.AddButtonsRightOfGrid(view);
+            form.Show();
+            view.FocusedRowHandle = 2;
+            view.ClearSelection();
+            view.SelectRow(1);
+            view.SelectRow(2);
+            return (view, buttons);
+        }
+
+        private static BindingList<Row> Rows(string names) => new BindingList<Row>(names.Select(c => new Row { Name = c.ToString() }).ToList());
+
+        [Fact]
+        public void GridButtonsMoveAndDeleteTheSelectedRows()
+        {
+            var rows = Rows("ABCD");
+            using (var form = new Form())
+            {
+                var buttons = ShowGrid(form, rows).buttons;
+                Field<Button>(buttons, "btnUp").PerformClick();
+                Assert.Equal("BCAD", string.Concat(rows.Select(r => r.Name)));
+                Field<Button>(buttons, "btnDown").PerformClick();
+                Field<Button>(buttons, "btnDown").PerformClick();
+                Assert.Equal("ADBC", string.Concat(rows.Select(r => r.Name)));
+                Field<Button>(buttons, "btnDelete").PerformClick();
+                Assert.Equal("AD", string.Concat(rows.Select(r => r.Name)));
+            }
+        }
+
+        [Fact]
+        public void AnEditOnSeveralSelectedRowsReachesEach()
+        {
+            var rows = Rows("ABCD");
+            using (var form = new Form())
+            {
+                var view = ShowGrid(form, rows).view;
+                GridMultiSelectionEditHelper.RegisterGrid(view);
+                view.ShowEditor();
+                var grid = (DataGridView)view.GridControl.Controls[0];
+                grid.EditingControl.Text = "x";
+                view.CloseEditor();
+                Assert.Equal("AxxD", string.Concat(rows.Select(r => r.Name)));
+            }
+        }
+
+        [Fact]
+        public void ChannelComboTakesThePickedTreeItem()
+        {
+            var host = new TestHost();
+            host.Services[typeof(IChannelIdParser)] = new TestChannels();
+            using (var form = new Form())
+            {
+                var placeholder = new TextBox();
+                form.Controls.Add(placeholder);
+                var combo = ChannelTreeCombobox.ReplaceControl(placeholder, ChannelTreeFilter.AnalogChannels, "none", host);
+                form.Show();
+                var tree = (TreeView)combo.Tree.Control;
+
+                combo.DroppedDown = true;
+                tree.SelectedNode = tree.Nodes["a2"];
+                Assert.Equal("a2", combo.ChannelId);
+                Assert.Equal("Channel a2", combo.Value);
+                Assert.False(combo.DroppedDown);
+
+                // The unassigned entry gives its own value, not the tree's id for it.
+                combo.DroppedDown = true;
+                tree.SelectedNode = tree.Nodes[tree.Nodes.Count - 1];
+                Assert.Equal("none", combo.ChannelId);
+            }
+        }
+
+        [Fact]
+        public void DynValueEditorStoresTypedNumberAndPickedChannel()
+        {
+            var host = new TestHost();
+            host.Services[typeof(IChannelIdParser)] = new TestChannels();
+            using (var form = new Form())
+            using (var editor = new DynValueEditor(host) { DynamicValue = new DynValueSettings(1) })
+            {
+                form.Controls.Add(editor);
+                form.Show();
+                int changed = 0;
+                editor.ValueChanged += (s, e) => changed++;
+
+                Field<TextBox>(editor, "m_editbox").Text = 2.5.ToString();
+                Assert.Equal(2.5, editor.DynamicValue.DefaultValue);
+                Assert.True(editor.DynamicValue.IsStatic());
+                Assert.Equal(1, changed);
+
+                var tree = (TreeView)editor.Tree.Control;
+                editor.DroppedDown = true;
+                tree.SelectedNode = tree.Nodes["a1"];
+                Assert.Equal("a1", editor.DynamicValue.ChannelId);
+                Assert.Equal(2.5, editor.DynamicValue.DefaultValue);
+                Assert.Equal("Channel a1", editor.Value);
+            }
+        }
+
+        [Fact]
+        public void ViewComboListsTheTickedViews()
+        {
+            var views = new TestViews("Trend", "Table", "Gauge");
+            var host = new TestHost();
+            host.Services[typeof(IViewContainer)] = views;
+            host.Services[typeof(IViewTreeRetriever)] = views;
+            using (var combo = new ViewTreeCombobox(host))
+            {
+                int changed = 0;
+                combo.CheckChanged += (s, e) => changed++;
+                var tree = (TreeView)combo.Tree.Control;
+                tree.Nodes[0].Checked = true;
+                tree.Nodes[2].Checked = true;
+                Assert.Equal(new[] { "v0", "v2" }, combo.CheckedViewIds);
+                Assert.Equal("Trend, Gauge", combo.Value);
+                Assert.Equal(2, changed);
+            }
+        }
+
+        [Fact]
+        public void FloatPanelAddsAViewPerChannelInWrappingRows()
+        {
+            var views = new TestViews();
+            using (var panel = new FloatPanel(views) { Size = new Size(230, 200) })
+            {
+                panel.AddViews("Trend", new[] { "a1", "a2", "d1" });
+                Assert.Equal(new[] { "a1", "a2", "d1" }, views.All.Select(v => ((TestView)v.View).Channels.Single()));
+                Assert.Equal(views.All.Select(v => v.View.MainControl), panel.Controls.Cast<Control>());
+                Assert.Equal(new[] { new Point(4, 3), new Point(108, 3), new Point(4, 46) }, panel.Controls.Cast<Control>().Select(c => c.Location));
+            }
+        }
+
+        [Fact]
+        public void PickedColourIsStoredInTheColourPreferences()
+        {
+            var profiler = (qualelia.Utilities.Profiler)ColorProvider.profiler;
+            profiler.Delete(null);
+            try
+            {
+                using (var form = new Form())
+                using (var prefs = new ColorProviderPreferences())
+                using (var timer = new Timer { Interval = 50 })
+                {
+                    prefs.LoadPreferences();
+                    var control = (ColorProviderControl)prefs.Nodes[0];
+                    var edit = Field<Panel>(control, "pnlColors").Controls.OfType<ButtonColorEdit>().ElementAt(1);
+                    form.Controls.Add(control);
+                    form.Show();
+                    int changed = 0;
+                    edit.ColorChanged += (s, e) => changed++;
+                    // The user sets the colour in the dialog the button opens and presses OK.
+                    var picked = Color.FromArgb(10, 200, 30);
+                    timer.Tick += (s, e) =>
+                    {
+                        var dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.Modal);
+                        if (dialog == null) return;
+                        timer.Stop();
+                        edit.ColorDialog.Color = picked;
+                        Func<Control, IEnumerable<Control>> all = null;
+                        all = c => c.Controls.Cast<Control>().SelectMany(k => all(k).Prepend(k));
+                        all(dialog).OfType<Button>().First(b => b.Text == "OK").PerformClick();
+                    };
+                    timer.Start();
+                    edit.PerformClick();
+                    Assert.Equal(1, changed);
+                    prefs.SavePreferences();
+                }
+                Assert.Equal(Color.FromArgb(10, 200, 30).ToArgb(), new ColorProvider().GetColor(1).ToArgb());
+            }
+            finally
+            {
+                profiler.Delete(null);
+            }
+        }
+
+        [Fact]
+        public void PrintHelperDrawsAControlAtItsScaledPlace()
+        {
+            using (var page = new Panel { Size = new Size(200, 100) })
+            using (var bitmap = new Bitmap(420, 220))
+            using (var g = Graphics.FromImage(bitmap))
+            {
+                var part = new Panel { Bounds = new Rectangle(100, 0, 100, 50), BackColor = Color.Red };
+                page.Controls.Add(part);
+                g.Clear(Color.White);
+                // The page, 200 x 100 px on screen, is printed as 400 x 200 units from (10, 10).
+                var layout = new ProportionalPrintLayout(new Rectangle(Point.Empty, page.Size), new Rectangle(10, 10, 400, 200));
+                PrintHelper.Print(g, layout.GetRectangle(part.Bounds), part);
+                Assert.Equal(Color.Red.ToArgb(), bitmap.GetPixel(215, 15).ToArgb());
+                Assert.Equal(Color.Red.ToArgb(), bitmap.GetPixel(405, 105).ToArgb());
+                Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(205, 60).ToArgb());
+                Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(300, 115).ToArgb());
+            }
         }
     }
 }

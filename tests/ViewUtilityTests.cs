@@ -2,11 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
+using System.Linq;
 using System.Text;
 using System.Windows.Forms;
 using System.Xml;
 using Microsoft.Win32;
 using qualelia.Client.Data;
+using qualelia.Client.View;
 using qualelia.View.Utility;
 using qualelia.View.Utility.Enums;
 using qualelia.View.Utility.SettingSupport;
@@ -329,6 +331,64 @@ namespace qualelia.Tests.ViewUtility
         {
             Assert.Equal(DropMemoryTesterAnalyzer.DropAcceptibility.OK, DropMemoryTesterAnalyzer.CheckDrop(0 - 100000));
             Assert.Equal(DropMemoryTesterAnalyzer.DropAcceptibility.QUESTIONABLE, DropMemoryTesterAnalyzer.CheckDrop(100000));
+        }
+
+        [Fact]
+        public void DraggedChannelsAreFoundAndFilteredByType()
+        {
+            var host = new TestHost();
+            host.Services[typeof(IChannelIdParser)] = new TestChannels();
+            var data = new DataObject(new ChannelDragObject(new[] { "a1", "d1", "a2" }));
+            Assert.Equal(new[] { "a1", "a2" }, DragDropHelper.GetIds(data, host, ChannelType.Analog));
+            Assert.True(DragDropHelper.IsDragObjectSupported(data, host, ChannelType.Text, ChannelType.Digital));
+            Assert.False(DragDropHelper.IsDragObjectSupported(data, host, ChannelType.Text));
+        }
+    }
+
+    public class ViewUtilityDynValueTests
+    {
+        /// <summary>The host's data: channel a1 holds time / 10 over 0..100; references are counted per id.</summary>
+        private class Provider : IDataProvider2, IChannelInfo2, IChannelData
+        {
+            public readonly List<string> Referenced = new List<string>();
+            public string Id => "a1";
+            public IChannel Channel => null;
+            public int ProviderId => 0;
+            public IChannelData Data => this;
+            public TimeRange AvailableTimeRange => new TimeRange { Start = 0, End = 100 };
+            public double GetDouble(long time) => time / 10.0;
+            public bool IsDigital(string id) => false;
+            public IChannelInfo[] AddReferences(string[] ids) => throw new NotSupportedException();
+            public void BeginRemoveReferences() { }
+            public void RemoveReferences(string[] ids) => Array.ForEach(ids, id => Referenced.Remove(id));
+            public void EndRemoveReferences() { }
+
+            public void AddReferencesEx(string[] ids, out IChannelInfo2[] infos)
+            {
+                Referenced.AddRange(ids);
+                infos = ids.Select(id => id == Id ? this : null).ToArray();
+            }
+        }
+
+        [Fact]
+        public void DynValueReadsItsChannelThroughTheHostOrKeepsItsStaticValue()
+        {
+            var provider = new Provider();
+            var host = new TestHost { DataProvider = provider };
+            host.Services[typeof(IDataProvider2)] = provider;
+            var delay = new DelayProvider(host);
+            var value = new DynValue();
+
+            value.ApplyConfiguration(new DynValueSettings(5) { ChannelId = "a1" }, delay, new[] { new AdvanceInfo(30) });
+            Assert.Equal(3, value.CurrentValue);
+            Assert.Equal(new[] { "a1" }, provider.Referenced);
+            // Without an advance time the newest sample is read.
+            value.UpdateValue(new[] { new AdvanceInfo(0) });
+            Assert.Equal(10, value.CurrentValue);
+
+            value.ApplyConfiguration(new DynValueSettings(5), delay, new[] { new AdvanceInfo(30) });
+            Assert.Equal(5, value.CurrentValue);
+            Assert.Empty(provider.Referenced);
         }
     }
 }

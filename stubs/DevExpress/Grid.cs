@@ -851,7 +851,14 @@ namespace DevExpress.XtraGrid.Views.Grid
                 }
                 int column = focusedColumn != null && grid.Columns.Contains(ColumnKey(focusedColumn)) ? grid.Columns[ColumnKey(focusedColumn)].Index
                     : grid.CurrentCell != null ? grid.CurrentCell.ColumnIndex : 0;
+                // Focusing a row from code keeps a multi-row selection (the DataGridView would drop it).
+                var selected = new List<DataGridViewRow>();
+                if (grid.MultiSelect)
+                    foreach (DataGridViewRow row in grid.SelectedRows)
+                        selected.Add(row);
                 grid.CurrentCell = grid[column, value];
+                foreach (DataGridViewRow row in selected)
+                    row.Selected = true;
             }
         }
 
