@@ -201,7 +201,7 @@ namespace qualelia.View.Utility
                 foreach (ListViewItem item in listView.Items)
                 {
                     if (!(item.Tag is SpecialItemType))
-                        items.Add(item);
+                        items.Add(item.Tag);
                 }
                 return items;
             }
