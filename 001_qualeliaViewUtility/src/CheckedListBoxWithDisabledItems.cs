@@ -101,11 +101,11 @@ namespace qualelia.View.Utility
 
         protected override void OnItemCheck(ItemCheckEventArgs ice)
         {
-            // Clicks on a disabled entry are forced to unchecked. The drawn state comes only from
+            // Clicks on a disabled entry keep its current value. The drawn state comes only from
             // the stored CheckBoxState, so what is shown and what is actually checked can differ.
             if (disabledItems.ContainsKey(Items[ice.Index]))
             {
-                ice.NewValue = CheckState.Unchecked;
+                ice.NewValue = ice.CurrentValue;
             }
             base.OnItemCheck(ice);
         }
