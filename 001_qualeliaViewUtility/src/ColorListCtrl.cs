@@ -17,6 +17,7 @@ namespace qualelia.View.Utility
         /// Row being dragged, or -1 when no drag is in progress.
         /// </summary>
         int iDragging = -1;
+        bool readOnly;
 
         public ColorListCtrl(ColorList list)
         {
@@ -81,9 +82,10 @@ namespace qualelia.View.Utility
 
         public bool ReadOnly
         {
-            get { return !btAdd.Enabled; }
+            get { return readOnly; }
             set
             {
+                readOnly = value;
                 btAdd.Enabled = !value;
                 btDefaults.Enabled = !value;
                 btDelete.Enabled = !value;
@@ -196,8 +198,8 @@ namespace qualelia.View.Utility
             ckUseInter.Checked = list.UseIntermediateColors;
             // Add is limited to 20 colors, and delete keeps at least two, which btAdd_Click needs
             // to read a neighbouring row.
-            btAdd.Enabled = (list.Colors.Count < 20);
-            btDelete.Enabled = (list.Colors.Count > 2);
+            btAdd.Enabled = !ReadOnly && (list.Colors.Count < 20);
+            btDelete.Enabled = !ReadOnly && (list.Colors.Count > 2);
         }
 
         #region List Item
