@@ -146,9 +146,9 @@ namespace qualelia.View.Utility {
         private int hMouseHook;
         /// <summary>
         /// The hook delegate is kept in a field so the garbage collector cannot collect it while
-        /// native code still calls it. The field is static, so each new instance replaces it.
+        /// native code still calls it. Each instance keeps its own delegate.
         /// </summary>
-        private static HookProc MouseHookProcedure;
+        private HookProc MouseHookProcedure;
         //--------------------------------------------------
 
         //---------------------------------------------------
