@@ -340,7 +340,11 @@ namespace qualelia.Tests.ViewUtility
         public void DropsAboveTheQuestionableLimitAreQuestioned()
         {
             Assert.Equal(DropMemoryTesterAnalyzer.DropAcceptibility.OK, DropMemoryTesterAnalyzer.CheckDrop(0 - 100000));
-            Assert.Equal(DropMemoryTesterAnalyzer.DropAcceptibility.QUESTIONABLE, DropMemoryTesterAnalyzer.CheckDrop(100000));
+            long workingSetMb = System.Diagnostics.Process.GetCurrentProcess().WorkingSet64 / 1024 / 1024;
+            long betweenTheLimits = (DropMemoryTesterAnalyzer.QuestionableLimitMb + DropMemoryTesterAnalyzer.ForbiddenLimitMb) / 2 - workingSetMb;
+            Assert.Equal(DropMemoryTesterAnalyzer.DropAcceptibility.QUESTIONABLE, DropMemoryTesterAnalyzer.CheckDrop(betweenTheLimits));
+            Assert.Equal(DropMemoryTesterAnalyzer.DropAcceptibility.FORBIDDEN, DropMemoryTesterAnalyzer.CheckDrop(100000));
+            Assert.False(DropMemoryTesterAnalyzer.TestDrop(1000, 100));
         }
 
         [Fact]

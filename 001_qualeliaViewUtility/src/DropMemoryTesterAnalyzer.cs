@@ -23,6 +23,8 @@ namespace qualelia.View.Utility
             Process proc = Process.GetCurrentProcess();
             // The working set is cut down to whole megabytes before the requested size is added.
             // Example: 1400 MB plus 200 MB exceeds 1536 and gives QUESTIONABLE.
+            if (proc.WorkingSet64 / 1024 / 1024 + additionalMb > ForbiddenLimitMb)
+                return DropAcceptibility.FORBIDDEN;
             if (proc.WorkingSet64 / 1024 / 1024 + additionalMb > QuestionableLimitMb)
                 return DropAcceptibility.QUESTIONABLE;
             return DropAcceptibility.OK;
@@ -41,6 +43,7 @@ namespace qualelia.View.Utility
                                                MessageBoxButtons.YesNo,
                                                MessageBoxIcon.Exclamation) == DialogResult.Yes);
                 case DropAcceptibility.FORBIDDEN:
+                    return false;
                 default:
                     return true;
             }
