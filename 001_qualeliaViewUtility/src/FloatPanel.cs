@@ -136,8 +136,8 @@ namespace qualelia.View.Utility
 			IView view = views.Find(v => v.MainControl == control);
 			if (view != null)
 			{
-				evManager.RemoveExternalViews(new[] {view});
 				views.Remove(view);
+				evManager.RemoveExternalViews(new[] {view});
 			}
 		}
 
@@ -234,7 +234,7 @@ namespace qualelia.View.Utility
 			// AutoScrollPosition.Y is zero or negative, so rows start shifted up by the scroll
 			// offset.
 			int y0 = this.AutoScrollPosition.Y + vSpace;	// current line startpoint			
-			int maxWidth = Width - hSpace;
+			int maxWidth = ClientSize.Width - hSpace;
 			rowEndRects.Clear();
 			controlRects.Clear();
 			rowEndIndices.Clear();
@@ -526,8 +526,8 @@ namespace qualelia.View.Utility
 			if (rInd != Rectangle.Empty)
 			{
 				// The marker rectangle is in layout coordinates that include the scroll offset.
-				// The transform draws it in place.
-				e.Graphics.TranslateTransform(AutoScrollPosition.X, AutoScrollPosition.Y);
+				// With the identity transform it is drawn in place.
+				e.Graphics.ResetTransform();
 				int xMid = (rInd.Left + rInd.Right)/2;
 				e.Graphics.FillRectangle(Brushes.Black, xMid - 1, rInd.Top, 2, rInd.Height);
 				e.Graphics.FillRectangle(Brushes.Black, rInd.Left, rInd.Top + 1, hSpace, 1);
