@@ -98,16 +98,17 @@ namespace qualelia.View.Utility
 				form.ShowInTaskbar = false;
 				form.FormBorderStyle = System.Windows.Forms.FormBorderStyle.None;
 				form.StartPosition = FormStartPosition.Manual;
+				Rectangle rScreen = this.RectangleToScreen(this.ClientRectangle);
 				form.Controls.Add(this);
 
 				// The form is owned by the panel's top-level window, so it stays above that window
 				// and is not shown in the taskbar.
 				IntPtr hOwner = FloatPanel.GetOwnerHandle();
 				this.SetOwner(hOwner);
-				// The offset is reset to the form's origin first, so the next line converts the
-				// control's client area to the screen position it had inside the panel.
+				// The screen rectangle was taken while the control was still inside the panel. The
+				// offset is reset to the form's origin, and the form takes that screen position.
 				base.Location = Point.Empty;
-				this.Bounds = this.RectangleToScreen(this.ClientRectangle);
+				this.Bounds = rScreen;
 				
 				// has to be last to show a non active window
 				form.Visible = true;
@@ -146,6 +147,7 @@ namespace qualelia.View.Utility
 				if (closed)
 				{
 					FloatPanel.TryUnfloat(this);
+					form = null;
 					internalFloat = false;
 				}
 				else
@@ -374,7 +376,7 @@ namespace qualelia.View.Utility
 					if (cMove.Cursor != Cursors.SizeAll)
 						cMove.Cursor = Cursors.SizeAll;
 					if (form != null)
-						pMouse = this.PointToScreen(pMouse);
+						pMouse = cMove.PointToScreen(pMouse);
 					else if (Parent != null)
 						pMouse = Parent.PointToClient(cMove.PointToScreen(pMouse));
 					this.Location = pMouse - oMove;
@@ -405,7 +407,7 @@ namespace qualelia.View.Utility
 			{
 				// If a drop slot is found, the control is already back in the panel, so the form
 				// is disposed instead of closed. Otherwise it stays floating at full opacity.
-				if (FloatPanel.TryUnfloat(PointToScreen(pMouse), this))
+				if (FloatPanel.TryUnfloat(cMove.PointToScreen(pMouse), this))
 				{
 					form.Dispose();
 					form = null;
