@@ -229,7 +229,7 @@ namespace qualelia.View.Utility
 
                 if (ClientRectangle.Contains(location))
                 {
-                    // Outside of the control, do nothing. 
+                    // Inside the control, the release point sets the final location. 
                     if (selectedPeg != null && selectedPeg.Location != 0 && selectedPeg.Location != 1.0f)
                     {
                         // Inverts the painting map: X relative to the bar's left edge, divided by
@@ -239,12 +239,18 @@ namespace qualelia.View.Utility
                         if ((newLocation > 0.0f) && (newLocation < 1.0f))
                         {
                             selectedPeg.Location = newLocation;
+                            pegs.Sort();
                             Invalidate();
                         }
                         // ValueChanged fires after every drag inside the control, because
                         // OnDragging may already have moved the peg.
                         OnValueChanged();
                     }
+                }
+                else if (selectedPeg != null)
+                {
+                    // Released outside: the peg keeps the location OnDragging gave it.
+                    OnValueChanged();
                 }
             }
             else
@@ -302,6 +308,7 @@ namespace qualelia.View.Utility
             if ((newLocation > 0.0f) && (newLocation < 1.0f))
             {
                 selectedPeg.Location = newLocation;
+                pegs.Sort();
                 Invalidate();
             }
 
