@@ -78,6 +78,9 @@ namespace qualelia.View.Utility
         /// </summary>
         protected virtual void OnColumnMoved(GridColumn col)
         {
+            if (!col.Visible)
+                return;
+
             int colVisibleIndex = col.VisibleIndex;
             GridColumn leftNeighbour = null;
             GridColumn rightNeighbour = null;
