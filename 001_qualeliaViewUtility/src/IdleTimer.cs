@@ -19,7 +19,7 @@ namespace qualelia.View.Utility
         /// <param name="plii"></param>
         /// <returns></returns>
         [DllImport("user32.dll")]
-        private static extern bool GetLastInputInfo(out LASTINPUTINFO plii);
+        private static extern bool GetLastInputInfo(ref LASTINPUTINFO plii);
 
         /// <summary>
         /// GetTickCount is a 32-bit millisecond counter that wraps after about 49.7 days, the same
@@ -75,13 +75,12 @@ namespace qualelia.View.Utility
             uint idleSeconds = 0;
 
             var lastInputInfo = new LASTINPUTINFO();
-            // The out parameter makes the callee see a fresh struct, so this preset size is not
-            // what gets passed.
+            // The struct is passed by reference, so the callee sees this preset size.
             lastInputInfo.cbSize = LASTINPUTINFO.SizeOf;
             lastInputInfo.dwTime = 0;
 
             uint currentTickCount = GetTickCount(); // Current tick count of the pc
-            if (GetLastInputInfo(out lastInputInfo)) // Get user action time
+            if (GetLastInputInfo(ref lastInputInfo)) // Get user action time
             {
                 // Calc idle time
                 uint relativeTick = Math.Max(tickCount,lastInputInfo.dwTime); // Use the reset time in case the action timer is smaller
