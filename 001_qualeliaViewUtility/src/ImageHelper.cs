@@ -19,9 +19,10 @@ namespace qualelia.View.Utility
         /// <returns></returns>
         public static Image ScaleImage(Image image, Size targetSize)
         {
-            // The result keeps the source pixel format; an indexed format makes Graphics.FromImage
-            // throw.
-            Bitmap returnImage = new Bitmap(targetSize.Width, targetSize.Height, image.PixelFormat);
+            // The result keeps the source pixel format; an indexed format is drawn as 32bpp ARGB,
+            // since Graphics.FromImage cannot draw on it.
+            Bitmap returnImage = new Bitmap(targetSize.Width, targetSize.Height,
+                (image.PixelFormat & PixelFormat.Indexed) != 0 ? PixelFormat.Format32bppArgb : image.PixelFormat);
             Rectangle rect = new Rectangle(0, 0, targetSize.Width, targetSize.Height);
             using (Graphics g = Graphics.FromImage(returnImage))
             {
@@ -122,8 +123,8 @@ namespace qualelia.View.Utility
             if (sourceImage == null)
                 return null;
 
-            // A zero width or height passes this check, and the Bitmap constructor then throws.
-            if (destinationRectangle.Width < 0 || destinationRectangle.Height < 0)
+            // A zero or negative width or height gives no image.
+            if (destinationRectangle.Width <= 0 || destinationRectangle.Height <= 0)
                 return null;
 
             switch (layout)
@@ -346,9 +347,9 @@ namespace qualelia.View.Utility
         {
             try
             {
-                // Draws the copy onto itself through the color matrix and scales R, G and B by the
-                // factor while keeping alpha.
-                Bitmap bitmap = new Bitmap(source);
+                // Draws the source onto a new bitmap through the color matrix and scales R, G and B
+                // by the factor while keeping alpha.
+                Bitmap bitmap = new Bitmap(source.Width, source.Height);
 
                 using (Graphics g = Graphics.FromImage(bitmap))
                 {
@@ -369,7 +370,7 @@ namespace qualelia.View.Utility
                                 });
 
                         attributes.SetColorMatrix(cm, ColorMatrixFlag.Default, ColorAdjustType.Bitmap);
-                        g.DrawImage(bitmap, new Rectangle(0, 0, width, height), 0, 0, width, height, GraphicsUnit.Pixel, attributes);
+                        g.DrawImage(source, new Rectangle(0, 0, width, height), 0, 0, width, height, GraphicsUnit.Pixel, attributes);
 
                         return bitmap;
                     }
