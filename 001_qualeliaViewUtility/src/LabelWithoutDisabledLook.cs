@@ -33,9 +33,22 @@ namespace qualelia.View.Utility
         /// <param name="e"></param>
         private void OnTextAlignChanged(object sender, System.EventArgs e)
 		{
-			// Only horizontal alignment is mapped; the vertical alignment keeps the StringFormat
-			// default.
+			// Both the horizontal and the vertical alignment are mapped.
 			stringFormat.Alignment = ConvertTextAlignment(TextAlign);
+			stringFormat.LineAlignment = ConvertLineAlignment(TextAlign);
+		}
+
+		/// <summary>
+		/// convert contentAlignment -> vertical StringAlignment
+		/// </summary>
+		/// <param name="contentAlignment"></param>
+		private static StringAlignment ConvertLineAlignment(ContentAlignment contentAlignment)
+		{
+			if ((contentAlignment & (ContentAlignment.TopLeft | ContentAlignment.TopCenter | ContentAlignment.TopRight)) != 0)
+				return StringAlignment.Near;
+			if ((contentAlignment & (ContentAlignment.BottomLeft | ContentAlignment.BottomCenter | ContentAlignment.BottomRight)) != 0)
+				return StringAlignment.Far;
+			return StringAlignment.Center;
 		}
 
         /// <summary>
@@ -44,11 +57,10 @@ namespace qualelia.View.Utility
         /// <param name="contentAlignment"></param>
         private static StringAlignment ConvertTextAlignment(ContentAlignment contentAlignment)
 		{
-			// Only MiddleLeft and MiddleRight are honoured. Any other value, for example TopLeft,
-			// is centred.
-			if (contentAlignment == ContentAlignment.MiddleLeft)
+			// Any left alignment is Near, any right alignment is Far, the rest is centred.
+			if ((contentAlignment & (ContentAlignment.TopLeft | ContentAlignment.MiddleLeft | ContentAlignment.BottomLeft)) != 0)
 				return StringAlignment.Near;
-			if (contentAlignment == ContentAlignment.MiddleRight)
+			if ((contentAlignment & (ContentAlignment.TopRight | ContentAlignment.MiddleRight | ContentAlignment.BottomRight)) != 0)
 				return StringAlignment.Far;
 			return StringAlignment.Center;
 		}
