@@ -24,7 +24,8 @@ namespace qualelia.View.Utility
                     // The cast throws for NaN or infinity, and base.Value throws if the value lies
                     // outside Minimum and Maximum.
                     base.Value = (decimal)value.Value;
-                    Text = Value.ToString();
+                    if (!bTyping)
+                        Text = Value.ToString();
                 }
                 else
                     Text = "";
@@ -70,7 +71,7 @@ namespace qualelia.View.Utility
         /// <inheritdoc />
         protected override void UpdateEditText()
         {
-            if (bTyping) return;
+            if (bTyping || !_value.HasValue) return;
             base.UpdateEditText();
         }
 
