@@ -51,12 +51,11 @@ namespace qualelia.View.Utility
             : base()
         {
             DefaultValue = string.Empty;
-            // Goes through the setter, which relies on the static painter that the static
-            // constructor has already created.
-            IdParser = null;
+            // Set on the field, so the static painter keeps the parser that was assigned last.
+            idParser = null;
             StaticId = null;
             ChannelTree = null;
-            treeFilter = ChannelTreeFilter.Text;
+            treeFilter = ChannelTreeFilter.Text | ChannelTreeFilter.GuidOnly;
             Mask.Culture = CultureInfo.CurrentCulture;
             // The edit value cannot be cleared to null from the keyboard.
             AllowNullInput = DefaultBoolean.False;
@@ -70,6 +69,7 @@ namespace qualelia.View.Utility
         {
             // The painter is static, so every editor draws with the IdParser that was assigned
             // last.
+            if (painter != null) return;
             painter = new DynValueTextEditPainter();
             EditorRegistrationInfo.Default.Editors.Add(new EditorClassInfo("DynValueTextEdit", typeof(DynValueTextEdit),
                 typeof(RepositoryItemDynValueTextEdit), typeof(PopupBaseEditViewInfo), painter, false,
@@ -120,6 +120,7 @@ namespace qualelia.View.Utility
         }
 
         private IChannelTree channelTree;
+        private bool ownsChannelTree;
         public IChannelTree ChannelTree
         {
             get
@@ -129,6 +130,7 @@ namespace qualelia.View.Utility
             set
             {
                 channelTree = value;
+                ownsChannelTree = true;
                 // Setting null only drops the reference. StaticId and the old tree's special node
                 // are left as they are.
                 if (channelTree == null) return;
@@ -190,12 +192,15 @@ namespace qualelia.View.Utility
             RepositoryItemDynValueTextEdit pieTextEdit = item as RepositoryItemDynValueTextEdit;
             if (pieTextEdit == null) return;
 
-            // Goes through the property, so the shared painter picks up the copied parser as well.
-            IdParser = pieTextEdit.IdParser;
+            // Goes through the property, so the shared painter picks up the copied parser as well;
+            // a copy without a parser leaves the painter's parser as it is.
+            if (pieTextEdit.IdParser != null)
+                IdParser = pieTextEdit.IdParser;
             StaticId = pieTextEdit.StaticId;
             // Assigned to the field, not the property, so the tree is not reconfigured and gets no
             // second special node. The StaticId copied above stays the id of its existing node.
             channelTree = pieTextEdit.ChannelTree;
+            ownsChannelTree = false;
             // Must come after channelTree, because the setter pushes providers into the tree that
             // is current when it runs.
             MultiSource = pieTextEdit.MultiSource;
@@ -217,7 +222,7 @@ namespace qualelia.View.Utility
         {
             if (disposing)
             {
-                if (ChannelTree != null
+                if (ownsChannelTree && ChannelTree != null
                     && ChannelTree.Control != null)
                 {
                     ChannelTree.Control.Dispose();
@@ -510,7 +515,7 @@ namespace qualelia.View.Utility
             {
                 if (IdParser != null)
                 {
-                    displayText = item?.IdParser.GetDisplayName(dynvalue.ChannelId);
+                    displayText = (item?.IdParser ?? IdParser).GetDisplayName(dynvalue.ChannelId);
                     image = IdParser.GetImage(dynvalue.ChannelId);
                 }
                 else
