@@ -68,7 +68,7 @@ namespace qualelia.View.Utility.SettingSupport
                 var key1 = keys1[i];
                 var key2 = keys2[i];
                 if (key1 != key2)
-                    continue;
+                    return false;
                 var o1 = d1[key1];
                 var o2 = d2[key2];
                 // Nested settings are compared recursively through their own visitors.
