@@ -35,9 +35,11 @@ namespace qualelia.View.Utility.Timers
 			// Stopping while handlers run measures the next interval from their end, not from this
 			// tick.
 			timer.Stop();
-			foreach (var handler in handlers)
+			foreach (var handler in new List<EventHandler>(handlers))
 				handler.Invoke(sender, e);
-			timer.Start();
+			// A handler may have removed the last one, or disposed the timer.
+			if (handlers.Count > 0)
+				timer.Start();
 		}
 
 		public void AddHandler(EventHandler handler)
