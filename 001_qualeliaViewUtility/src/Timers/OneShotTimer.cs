@@ -35,15 +35,16 @@ namespace qualelia.View.Utility.Timers
 		public static OneShotTimer GlobalInstance => globalInstance ?? (globalInstance = new OneShotTimer(DefaultInterval));
 
 		/// <summary>
-		/// Each handler registered before the tick runs once, then the set is emptied. The timer
+		/// Each handler registered before the tick runs once; the set is emptied before they run. The timer
 		/// stays stopped until the next AddHandler.
 		/// </summary>
 		private void TimerOnTick(object sender, EventArgs e)
 		{
 			timer.Stop();
-			foreach (var handler in handlers)
-				handler.Invoke(sender, e);
+			var pending = new List<EventHandler>(handlers);
 			handlers.Clear();
+			foreach (var handler in pending)
+				handler.Invoke(sender, e);
 		}
 
 		public void AddHandler(EventHandler handler)
