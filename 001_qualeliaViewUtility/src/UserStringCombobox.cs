@@ -74,9 +74,8 @@ namespace qualelia.View.Utility
                 userString = value;
                 UpdateDisplay(userString);
 
-                // Dereferences value, so assigning null throws here after the display has been
-                // updated.
-                if (!userString.UseDictionary)
+                // Only a non-null free-text value is kept as the custom entry.
+                if (userString != null && !userString.UseDictionary)
                     customUserString = value;
             }
         }
@@ -110,14 +109,14 @@ namespace qualelia.View.Utility
             // Set the display image.
             displayImage = customString ? null : Icons.Gui.All.Images.Dictionary(16);
 
-            if (!customString && ListBox.Items.Contains(userString))
+            if (!customString && userString != null && ListBox.Items.Contains(userString))
                 ListBox.SelectedItem = userString;
 
             // Set readonly property depending on source.
             ReadOnly = !customString;
 
-            // Called with null only in the case where userString is null, which throws here.
-            string content = userString.GetDisplayString(host);
+            // A null userString shows an empty text.
+            string content = userString?.GetDisplayString(host) ?? string.Empty;
             Value = content;
         }
 
