@@ -88,7 +88,7 @@ namespace qualelia.View.Utility.UserStrings.UI.GridEdit
             UserString l_userString = editValue as UserString;
             if (l_userString != null)
             {
-                l_userString.GetDisplayString(ViewHost3);
+                return l_userString.GetDisplayString(ViewHost3);
             }
             return base.GetDisplayText(format, editValue);
         }
