@@ -770,6 +770,10 @@ namespace qualelia.View.Utility.UserStrings.UI
                 {
                     this.lastAddedRowHandle = -1;
                 }
+                else if (rowHandle >= 0 && rowHandle < this.lastAddedRowHandle)
+                {
+                    this.lastAddedRowHandle--;
+                }
             }
         }
 
