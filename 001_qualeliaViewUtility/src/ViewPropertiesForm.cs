@@ -232,8 +232,8 @@ namespace qualelia.View.Utility
 		}
 
 		/// <summary>
-		/// Returns false only when validation fails; a failing save is swallowed and still counts
-		/// as applied, so OK closes the dialog.
+		/// Returns false when validation fails or saving throws; a failing save is reported to the
+		/// user and the dialog stays open.
 		/// </summary>
 		private bool Apply()
 		{
@@ -244,8 +244,10 @@ namespace qualelia.View.Utility
 			{
 				viewProperties.SavePreferences();
 			}
-			catch (Exception)
+			catch (Exception ex)
 			{
+				MessageBox.Show(this, ex.Message, Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
+				return false;
 			}
 
 			return true;
