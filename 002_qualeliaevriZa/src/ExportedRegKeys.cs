@@ -124,8 +124,7 @@ namespace qualelia.evriZa
 
             Load(Bitness.x64);
 
-            if (System.Environment.Is64BitOperatingSystem)
-                Load(Bitness.x86);
+            Load(Bitness.x86);
 
             bLoaded = true;
         }
