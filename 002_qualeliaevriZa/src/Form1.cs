@@ -78,7 +78,7 @@ namespace qualelia.evriZa
                 tbSupportFile.Text = LastPath + "\\" + String.Format("evriZa_{0}{1:D2}{2:D2}_{3:D2}{4:D2}{5:D2}", t.Year, t.Month, t.Day, t.Hour, t.Minute, t.Second) + ".zip";
                 // Collapses the doubled separator produced when LastPath already ends with a
                 // backslash.
-                tbSupportFile.Text = tbSupportFile.Text.Replace("\\\\", "\\");
+                tbSupportFile.Text = (tbSupportFile.Text.StartsWith("\\\\") ? "\\" : "") + tbSupportFile.Text.Replace("\\\\", "\\");
             }
 
             // True only when a default file name could be built from a stored path.
@@ -843,7 +843,17 @@ namespace qualelia.evriZa
                 // Added last so the report includes every error logged by the earlier phases.
                 ci.AddStream(0, "GenerationReport.txt", logGenerationReportStream);
             }
-            catch (Exception) { return; }
+            catch (Exception ex)
+            {
+                qualeliaLogger.LogFormat(Level.Exception, "Support file creation (RunCollectingInfo) exception occurred: {0}", ex.Message);
+                if (!bFormClosed)
+                {
+                    CollectStatus errorStatus = new CollectStatus();
+                    errorStatus.StatusString = String.Format(Properties.Resources.CreateSupportFileError, ex.Message);
+                    ci_OnCollectStatusUpdate(this, errorStatus);
+                }
+                return;
+            }
             finally
             {
                 // finish
