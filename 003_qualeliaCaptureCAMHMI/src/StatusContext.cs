@@ -345,9 +345,9 @@ namespace qualelia.CaptureCAM.HMI
         }
         private void OnStatusFormClosing(object sender, FormClosingEventArgs e)
         {
-            // Closing a normal window only minimizes it, and the Resize handler then hides it into
-            // the tray, so the form lives until exit.
-            if (statusForm.WindowState == FormWindowState.Normal)
+            // Closing a normal or maximized window only minimizes it, and the Resize handler then
+            // hides it into the tray, so the form lives until exit.
+            if (statusForm.WindowState != FormWindowState.Minimized)
             {
                 statusForm.WindowState = FormWindowState.Minimized;
                 e.Cancel = true;
