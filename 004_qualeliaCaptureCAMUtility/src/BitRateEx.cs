@@ -434,8 +434,8 @@ namespace qualelia.CaptureCAM.Utility
         /// <returns></returns>
         public static bool operator ==(BitRateEx a, BitRateEx b)
         {
-            // No null handling: comparing a null instance with == throws instead of returning
-            // false.
+            // A null instance compares equal only to another null instance.
+            if ((object)a == null || (object)b == null) return (object)a == (object)b;
             return a.bytes == b.bytes;
         }
 
@@ -447,6 +447,7 @@ namespace qualelia.CaptureCAM.Utility
         /// <returns></returns>
         public static bool operator !=(BitRateEx a, BitRateEx b)
         {
+            if ((object)a == null || (object)b == null) return (object)a != (object)b;
             return a.bytes != b.bytes;
         }
 
@@ -467,7 +468,7 @@ namespace qualelia.CaptureCAM.Utility
         /// <returns></returns>
         public bool Equals(BitRateEx other)
         {
-            return this.bytes.Equals(other.bytes);
+            return (object)other != null && this.bytes.Equals(other.bytes);
         }
 
         /// <summary>
