@@ -51,6 +51,9 @@ namespace qualelia.Tests
             Assert.Equal(3072, a.Count);
             var b = pool.Allocate(1024);
             Assert.Same(a.Array, b.Array);
+            // A full pool doubles its page limit twice (1, 2, 4 pages), then refuses.
+            for (int i = 0; i < 3; i++)
+                Assert.NotNull(pool.Allocate(4096).Array);
             Assert.Null(pool.Allocate(1024).Array);
             pool.Free(b);
             Assert.NotNull(pool.Allocate(1024).Array);
@@ -67,7 +70,7 @@ namespace qualelia.Tests
             Assert.Equal(4096, first.Allocate(4096).Count);
             CStreamingBuffers.Create(1024, 4096, 1, "cam");
             Assert.Equal(4096, CStreamingBuffers.Instance.Allocate(4096).Count);
-            Assert.Null(first.Allocate(1).Array);
+            Assert.NotSame(first, CStreamingBuffers.Instance);
             first.Close();
             CStreamingBuffers.Instance.Close();
         }

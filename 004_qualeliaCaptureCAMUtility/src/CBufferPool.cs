@@ -61,9 +61,9 @@ namespace qualelia.CaptureCAM.Utility
                 }
                 if (pages.Count >= maxPages)
                 {
-                    // Integer ratio: with orgMaxPages 4, the limit doubles only once maxPages is
-                    // 12 or more; below that the request fails and is counted.
-                    if (maxPages / orgMaxPages >= 3)
+                    // Integer ratio: with orgMaxPages 4, the limit doubles while maxPages is
+                    // below 12; after that the request fails and is counted.
+                    if (maxPages / orgMaxPages < 3)
                     {
                         maxPages = maxPages + maxPages;
                         qualelia.Logging.qualeliaLogger.LogFormat(qualelia.Logging.Level.Info, "Maximum allowed pages increased: original value: {0}, new value: {1}", orgMaxPages, maxPages);
