@@ -87,6 +87,9 @@ namespace qualelia.CaptureCAM.Utility
         [DllImport("gdi32.dll", EntryPoint = "DeleteDC")]
         public static extern bool DeleteDC([In] IntPtr hdc);
 
+        [DllImport("gdi32.dll", EntryPoint = "DeleteObject")]
+        private static extern bool DeleteObject([In] IntPtr hObject);
+
         public struct BLENDFUNCTION
         {
             public BLENDFUNCTION(byte op, byte flags, byte alpha, byte format)
@@ -130,7 +133,8 @@ namespace qualelia.CaptureCAM.Utility
             {
                 IntPtr memdc = CreateCompatibleDC(hdc);
 
-                IntPtr oldbmp = SelectObject(memdc, source.GetHbitmap());
+                IntPtr hSrcBmp = source.GetHbitmap();
+                IntPtr oldbmp = SelectObject(memdc, hSrcBmp);
 
                 BLENDFUNCTION bln = new BLENDFUNCTION(AC_SRC_OVER, 0, 0xFF, AC_SRC_ALPHA);
                 AlphaBlend(hdc, 0, 0,
@@ -139,12 +143,14 @@ namespace qualelia.CaptureCAM.Utility
                     img.Width, img.Height, bln);
 
                 SelectObject(memdc, oldbmp);
+                DeleteObject(hSrcBmp);
 
                 DeleteDC(memdc);
             }
 
             g.ReleaseHdc();
             g.Dispose();
+            DeleteObject(hBitmap);
 
 
             gfx.ReleaseHdc(hdc);
