@@ -114,7 +114,14 @@ namespace qualelia.CaptureCAM.Utility
         private static void OnActionInvokeFinished(IAsyncResult ar)
         {
             var action = (Action)((AsyncResult)ar).AsyncDelegate;
-            action.EndInvoke(ar);
+            try
+            {
+                action.EndInvoke(ar);
+            }
+            catch (Exception)
+            {
+                // Nobody waits on a fire-and-forget call, so its exception is not passed on.
+            }
         }
 
         public static void FireAndForget<T>(this Action<T> action, T obj)
@@ -125,7 +132,14 @@ namespace qualelia.CaptureCAM.Utility
         private static void OnActionInvokeFinished<T>(IAsyncResult ar)
         {
             var action = (Action<T>)((AsyncResult)ar).AsyncDelegate;
-            action.EndInvoke(ar);
+            try
+            {
+                action.EndInvoke(ar);
+            }
+            catch (Exception)
+            {
+                // Nobody waits on a fire-and-forget call, so its exception is not passed on.
+            }
         }
 
         /// <summary>
@@ -140,7 +154,14 @@ namespace qualelia.CaptureCAM.Utility
         private static void OnEventInvokeFinished(IAsyncResult ar)
         {
             var handler = (EventHandler)((AsyncResult)ar).AsyncDelegate;
-            handler.EndInvoke(ar);
+            try
+            {
+                handler.EndInvoke(ar);
+            }
+            catch (Exception)
+            {
+                // Nobody waits on a fire-and-forget call, so its exception is not passed on.
+            }
         }
 
         public static void FireAndForget<T>(this EventHandler<T> handler, object sender, T e) where T : EventArgs
@@ -151,7 +172,14 @@ namespace qualelia.CaptureCAM.Utility
         private static void OnEventInvokeFinished<T>(IAsyncResult ar) where T : EventArgs
         {
             var handler = (EventHandler<T>)((AsyncResult)ar).AsyncDelegate;
-            handler.EndInvoke(ar);
+            try
+            {
+                handler.EndInvoke(ar);
+            }
+            catch (Exception)
+            {
+                // Nobody waits on a fire-and-forget call, so its exception is not passed on.
+            }
         }
     }
 }
