@@ -253,10 +253,10 @@ namespace qualelia.CaptureCAM.Utility
                 ctsController.Cancel();
             }
 
-            // If the old thread does not finish within the timeout, the token source and thread
-            // field are left as they are, and StartControllerThread will then return without
-            // starting a new thread.
-            if (bWaitForStop &&
+            // If the old thread is not waited for, or does not finish within the timeout, the
+            // token source and thread field are left as they are, and StartControllerThread will
+            // then return without starting a new thread.
+            if (!bWaitForStop ||
                 (!evController.WaitOne(WaitTimeoutControllerThreadStop)))
                 return;
 
