@@ -63,7 +63,7 @@ namespace qualelia.CaptureCAM.Utility.Controls
             if (string.IsNullOrEmpty(o) || string.IsNullOrEmpty(Path))
                 return 1;
 
-            return string.Compare(o, Path, StringComparison.OrdinalIgnoreCase);
+            return string.Compare(Path, o, StringComparison.OrdinalIgnoreCase);
         }
 
         public int CompareTo(ServerBrowseItem other)
