@@ -740,20 +740,26 @@ namespace qualelia.CaptureCAM.Utility.Controls
         /// </summary>
         private void LoadDrivesFinished(ServerRoots roots)
         {
-            if (InvokeRequired)
+            lock (oInvokeLock)
             {
-                Invoke(new LoadRootsCallback(LoadDrivesFinishedSafe), new object[] { roots });
-            }
-            else
-            {
-                lock (oInvokeLock)
+                if (!IsHandleCreated)
                 {
                     methodsToInvoke.Add(new GuiThreadInvokeData()
                     {
                         Method = new LoadRootsCallback( LoadDrivesFinishedSafe),
                         Parameters = new object[] { roots }
                     });
+                    return;
                 }
+            }
+
+            if (InvokeRequired)
+            {
+                Invoke(new LoadRootsCallback(LoadDrivesFinishedSafe), new object[] { roots });
+            }
+            else
+            {
+                LoadDrivesFinishedSafe(roots);
             }
         }
 
@@ -864,9 +870,9 @@ namespace qualelia.CaptureCAM.Utility.Controls
         /// <returns>true if successful</returns>
         private bool ProcessNewPath(string path)
         {
-            // Later steps overwrite result, so the empty and invalid-character outcomes do not
-            // decide the return value; only the tree lookup, the text-box branch, an exception or
-            // DisableFeedback do.
+            // An empty path is accepted at once. Later steps overwrite result, so the
+            // invalid-character outcome does not decide the return value; only the tree lookup,
+            // the text-box branch, an exception or DisableFeedback do.
             bool result = false;
             try
             {
@@ -876,6 +882,7 @@ namespace qualelia.CaptureCAM.Utility.Controls
                 if (string.IsNullOrEmpty(path))
                 {
                     result = true;
+                    return result;
                 }
 
                 // prevent invalid characters in the input path
@@ -892,8 +899,7 @@ namespace qualelia.CaptureCAM.Utility.Controls
                 }
 
                 List<string> dirNames = new List<string>();
-                // An empty path stays empty here, and the index below then throws, so empty input
-                // ends in the catch block.
+                // An empty path has already been accepted above, so the path is never empty here.
                 path = EnsureRootPath(path);
                 string dirPath = path;
                 // A trailing separator makes GetDirectoryName return the folder itself first. For
@@ -910,14 +916,17 @@ namespace qualelia.CaptureCAM.Utility.Controls
                 if (serverFolderTreeList != null)
                 {
                     // While drives are not loaded, the path is stored for after the load, and the
-                    // lookup below runs against the tree as it is now.
+                    // lookup waits for it; otherwise the lookup runs against the loaded tree.
                     if (this.iLoadDrivesState != 2)
                     {
                         //start asynchronous loading
                         LoadDrivesAsync(dirNames, path);
                         result = false;
                     }
-                    result = ProcessNewPath(dirNames, path);
+                    else
+                    {
+                        result = ProcessNewPath(dirNames, path);
+                    }
                 }
                 else
                 {
