@@ -319,7 +319,10 @@ namespace qualelia.CaptureCAM.Utility
                     DirectoryObjectPickerWindow.GlobalUnlock(pNSL);
                     // A null pUnkForRelease means the caller owns the HGLOBAL.
                     if (medium.pUnkForRelease == null)
+                    {
                         DirectoryObjectPickerWindow.GlobalFree(medium.hGlobal);
+                        medium.hGlobal = IntPtr.Zero;
+                    }
                 }
             }
             finally
