@@ -332,7 +332,7 @@ namespace qualelia.CaptureCAM.Utility.Forms
                 // If the custom dialog fails, this uses the standard WinForms exception dialog
                 // with the same Continue/Quit meaning.
                 var errorFrm = new ThreadExceptionDialog(ex);
-                return errorFrm.ShowDialog() != DialogResult.Cancel;
+                return errorFrm.ShowDialog() != DialogResult.Abort;
             }
         }
 
