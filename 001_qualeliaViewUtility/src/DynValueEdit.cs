@@ -39,6 +39,7 @@ namespace qualelia.View.Utility
 
     ChannelTreeFilter treeFilter;
     IChannelTree channelTree;
+    bool ownsChannelTree;
 
     public bool UsePopupFormWidth { get; set; }
 
@@ -67,6 +68,7 @@ namespace qualelia.View.Utility
       set
       {
         channelTree = value;
+        ownsChannelTree = true;
         if (channelTree == null) return;
         // Only IChannelTree2 trees know about providers; MultiSource widens the set from server
         // channels to all providers.
@@ -128,7 +130,7 @@ namespace qualelia.View.Utility
       IdParser = null;
       StaticId = null;
       channelTree = null;
-      treeFilter = ChannelTreeFilter.NumericChannels | ChannelTreeFilter.AnalogChannels;
+      treeFilter = ChannelTreeFilter.NumericChannels | ChannelTreeFilter.AnalogChannels | ChannelTreeFilter.Static;
 
       // Entered numbers follow the user's culture, matching the current-culture parsing in
       // ParseEditorValue.
@@ -140,9 +142,9 @@ namespace qualelia.View.Utility
     {
       if (disposing)
       {
-        // The tree control is disposed here, so a repository item that shares its tree through
-        // Assign shares this disposal.
-        if (ChannelTree?.Control != null)
+        // Only the item that was given the tree disposes it; a copy made through Assign shares
+        // the tree and leaves it to that item.
+        if (ownsChannelTree && ChannelTree?.Control != null)
         {
           ChannelTree.Control.Dispose();
           ChannelTree = null;
@@ -170,6 +172,7 @@ namespace qualelia.View.Utility
       // The field is set directly, skipping the ChannelTree setter, so the shared tree is not
       // reconfigured and no second static node is added.
       channelTree = source.ChannelTree;
+      ownsChannelTree = false;
       MultiSource = source.MultiSource;
       DefaultValue = source.DefaultValue;
       UsePopupFormWidth = source.UsePopupFormWidth;
