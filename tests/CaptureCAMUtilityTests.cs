@@ -30,6 +30,10 @@ namespace qualelia.Tests
             Assert.Equal(10.00f.ToString("0.00") + " Kbps", rate.ToString(true));
             Assert.Equal(1.25f.ToString("0.00") + " KB/s", rate.ToString(false));
             Assert.Equal("?", new BitRateEx(float.NaN).ToString(2, "Mb"));
+            BitRateEx none = null;
+            Assert.True(none == null);
+            Assert.True(rate != null);
+            Assert.False(rate.Equals(none));
         }
 
         [Fact]
@@ -155,6 +159,11 @@ namespace qualelia.Tests
             Task waiting = Parallellism.Delay(10000, cancel.Token);
             cancel.Cancel();
             Assert.True(waiting.Wait(2000));
+            // A failing fire-and-forget call must not end the process.
+            var failed = new ManualResetEventSlim();
+            ((Action)(() => { failed.Set(); throw new InvalidOperationException(); })).FireAndForget();
+            Assert.True(failed.Wait(2000));
+            Thread.Sleep(200);
         }
 
         [Fact]

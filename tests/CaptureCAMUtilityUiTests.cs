@@ -173,6 +173,10 @@ namespace qualelia.Tests
             Assert.Equal(@"l:\A\b", browser.SelectedDirectory);
             Assert.Null(browser.Feedback);
 
+            // A cleared field is accepted.
+            input.EditValue = "";
+            Assert.True(owner.ValidateChildren());
+
             // A path on a drive the server does not have is refused and clears the selection.
             input.EditValue = @"Q:\a";
             Assert.False(owner.ValidateChildren());

@@ -308,6 +308,7 @@ namespace qualelia.Tests.ViewUtility
                 Keyboard.Press(list, Keys.Enter);
                 Keyboard.Press(edit, Keys.Enter);
                 Assert.Equal(new UserString("Title", true), rows[0].Text);
+                Assert.Equal("The title", column.ColumnEdit.GetDisplayText(rows[0].Text));
                 Assert.Empty(grid.Controls.OfType<UserStringGridEdit>());
             }
         }

@@ -92,6 +92,14 @@ namespace qualelia.Tests.ViewUtility
             Assert.Equal("copied", b.Title);
             Assert.True(b.HasEqualSettings(a));
             Assert.False(new SampleSettings { Folder = new Path("q") }.HasEqualSettings(a));
+            Assert.False(new OneField { Name = "A" }.HasEqualSettings(new OneField { Name = "B" }));
+        }
+
+        private class OneField : Settings
+        {
+            public string Name;
+            public int Value;
+            public override void VisitAll(Visitor visitor) => visitor.Visit(Name, ref Value);
         }
 
         [Fact]
@@ -323,7 +331,12 @@ namespace qualelia.Tests.ViewUtility
                 shot.AddHandler(h);
                 EventHandler c = (s, e) => cyclic++;
                 cycle.AddHandler(c);
+                int selfRemoved = 0;
+                EventHandler self = null;
+                self = (s, e) => { selfRemoved++; cycle.RemoveHandler(self); };
+                cycle.AddHandler(self);
                 Pump(() => once >= 1 && cyclic >= 3);
+                Assert.Equal(1, selfRemoved);
                 Assert.Equal(1, once);
                 Assert.True(cyclic >= 3);
                 cycle.RemoveHandler(c);
