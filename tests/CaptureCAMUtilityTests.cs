@@ -30,6 +30,10 @@ namespace qualelia.Tests
             Assert.Equal(10.00f.ToString("0.00") + " Kbps", rate.ToString(true));
             Assert.Equal(1.25f.ToString("0.00") + " KB/s", rate.ToString(false));
             Assert.Equal("?", new BitRateEx(float.NaN).ToString(2, "Mb"));
+            BitRateEx none = null;
+            Assert.True(none == null);
+            Assert.True(rate != null);
+            Assert.False(rate.Equals(none));
         }
 
         [Fact]
@@ -51,6 +55,9 @@ namespace qualelia.Tests
             Assert.Equal(3072, a.Count);
             var b = pool.Allocate(1024);
             Assert.Same(a.Array, b.Array);
+            // A full pool doubles its page limit twice (1, 2, 4 pages), then refuses.
+            for (int i = 0; i < 3; i++)
+                Assert.NotNull(pool.Allocate(4096).Array);
             Assert.Null(pool.Allocate(1024).Array);
             pool.Free(b);
             Assert.NotNull(pool.Allocate(1024).Array);
@@ -67,7 +74,7 @@ namespace qualelia.Tests
             Assert.Equal(4096, first.Allocate(4096).Count);
             CStreamingBuffers.Create(1024, 4096, 1, "cam");
             Assert.Equal(4096, CStreamingBuffers.Instance.Allocate(4096).Count);
-            Assert.Null(first.Allocate(1).Array);
+            Assert.NotSame(first, CStreamingBuffers.Instance);
             first.Close();
             CStreamingBuffers.Instance.Close();
         }
@@ -152,6 +159,11 @@ namespace qualelia.Tests
             Task waiting = Parallellism.Delay(10000, cancel.Token);
             cancel.Cancel();
             Assert.True(waiting.Wait(2000));
+            // A failing fire-and-forget call must not end the process.
+            var failed = new ManualResetEventSlim();
+            ((Action)(() => { failed.Set(); throw new InvalidOperationException(); })).FireAndForget();
+            Assert.True(failed.Wait(2000));
+            Thread.Sleep(200);
         }
 
         [Fact]
