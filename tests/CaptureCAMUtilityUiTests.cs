@@ -25,7 +25,7 @@ namespace qualelia.Tests
     {
     }
 
-    /// <summary>The UI half of the capture utility library (005), driven through its own controls.</summary>
+    /// <summary>The UI half of the capture utility library, driven through its own controls.</summary>
     [Collection("CaptureCAMUtility UI")]
     public class CaptureCAMUtilityUiTests : IDisposable
     {
