@@ -11,15 +11,15 @@ namespace qualelia.CaptureCAM.Utility
         {
             byte[] createdInBytes = Encoding.UTF8.GetBytes(created);
             byte[] secretInBytes = string.IsNullOrEmpty(secret) ? new byte[0] : Encoding.UTF8.GetBytes(secret);
-            byte[] hashed_key = new byte[nonceInBytes.Length + createdInBytes.Length + secretInBytes.Length];
+            byte[] digestInput = new byte[nonceInBytes.Length + createdInBytes.Length + secretInBytes.Length];
             int offset = 0;
-            Buffer.BlockCopy(nonceInBytes, 0, hashed_key, offset, nonceInBytes.Length);
+            Buffer.BlockCopy(nonceInBytes, 0, digestInput, offset, nonceInBytes.Length);
             offset += nonceInBytes.Length;
-            Buffer.BlockCopy(createdInBytes, 0, hashed_key, offset, createdInBytes.Length);
+            Buffer.BlockCopy(createdInBytes, 0, digestInput, offset, createdInBytes.Length);
             offset += createdInBytes.Length;
-            Buffer.BlockCopy(secretInBytes, 0, hashed_key, offset, secretInBytes.Length);
+            Buffer.BlockCopy(secretInBytes, 0, digestInput, offset, secretInBytes.Length);
             System.Security.Cryptography.SHA1 sha = SHA1.Create();
-            byte[] hashed = sha.ComputeHash(hashed_key);
+            byte[] hashed = sha.ComputeHash(digestInput);
             return Convert.ToBase64String(hashed);
         }
 

@@ -81,7 +81,7 @@ namespace qualelia.CaptureCAM.Utility
 
 
         [DllImport("gdi32.dll", EntryPoint = "CreateDIBSection")]
-        private static extern IntPtr CreateDIBSection(IntPtr hdc, [In] ref BITMAPINFO pbmi, uint pila, out IntPtr ppvBits, IntPtr hSection, uint dwOffset);
+        private static extern IntPtr CreateDIBSection(IntPtr hdc, [In] ref BITMAPINFO pbmi, uint usage, out IntPtr ppvBits, IntPtr hSection, uint dwOffset);
 
 
         [DllImport("gdi32.dll", EntryPoint = "DeleteDC")]

@@ -316,8 +316,7 @@ namespace qualelia.View.Utility
                 return res;
             }
 
-            string[] testarray = temp.Split(separator);
-            foreach (var t in testarray)
+            foreach (var t in temp.Split(separator))
             {
                 if (Int32.TryParse(t, out var tempInt))
                 {
@@ -684,24 +683,22 @@ namespace qualelia.View.Utility
         /// </summary>
         public static List<string> LoadElementStringList(XmlNode pParent, string name, char separator)
         {
-            List<string> count = new List<string>();
+            List<string> result = new List<string>();
 
             var xmlIn = pParent[name];
             if (xmlIn == null)
             {
-                return count;
+                return result;
             }
 
             string tempStr = xmlIn.InnerText;
             if (tempStr == null || tempStr == string.Empty)
             {
-                return count;
+                return result;
             }
-            string[] testarray;
-            testarray = tempStr.Split(separator);
-            count.AddRange(testarray);
+            result.AddRange(tempStr.Split(separator));
 
-            return count;
+            return result;
         }
 
         public static T LoadElementEnum<T>(XmlNode pParent, string name, T defaultValue)
