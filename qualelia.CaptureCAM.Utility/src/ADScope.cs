@@ -367,7 +367,7 @@ namespace qualelia.CaptureCAM.Utility
                 sinfo.pwzADsPath = null;
                 sinfo.pwzDcName = null;
                 // hr goes in as zero, which is S_OK.
-                sinfo.hr = (UInt32)0;
+                sinfo.hr = 0;
 
                 dsops[count++] = sinfo;
             }
@@ -384,7 +384,7 @@ namespace qualelia.CaptureCAM.Utility
                 sinfo.FilterFlags.flDownlevel = downlevelFilters;
                 sinfo.pwzDcName = null;
                 sinfo.pwzADsPath = null;
-                sinfo.hr = (UInt32)0;
+                sinfo.hr = 0;
 
                 dsops[count++] = sinfo;
             }
@@ -402,13 +402,13 @@ namespace qualelia.CaptureCAM.Utility
 
             Scope scopeInScope = possibleScopes & scope; // filter out any other types we might not know of
 
-            if (scopeInScope == (Scope)0)
+            if (scopeInScope == 0)
                 return 0; // reject if scope is 0, also covers null and undefined
             // Exact match with every known scope short-circuits to the full native set.
             if (scopeInScope == possibleScopes)
                 return (UInt32)DSOP_SCOPE_TYPE_ALL; // do not filter by scope
 
-            DSOP_SCOPE_TYPE scopeFlag = (DSOP_SCOPE_TYPE)0;
+            DSOP_SCOPE_TYPE scopeFlag = 0;
             // build the flags
             if ((scope & Scope.TargetComputerLocal) == Scope.TargetComputerLocal)
                 scopeFlag |= DSOP_SCOPE_TYPE.DSOP_SCOPE_TYPE_TARGET_COMPUTER;
@@ -452,7 +452,7 @@ namespace qualelia.CaptureCAM.Utility
             // starting-scope bit while the return value is 0.
             withStartingScopeBitOn = (uint)DSOP_SCOPE_FLAG.DSOP_SCOPE_FLAG_STARTING_SCOPE;
 
-            if ((int)objectType == 0)
+            if (objectType == 0)
             {
                 return 0;
             }
@@ -466,7 +466,7 @@ namespace qualelia.CaptureCAM.Utility
                 return (UInt32)flag;
             }
 
-            DSOP_SCOPE_FLAG scopeFlag = (DSOP_SCOPE_FLAG)0;
+            DSOP_SCOPE_FLAG scopeFlag = 0;
 
             // build the flags
 
@@ -500,7 +500,7 @@ namespace qualelia.CaptureCAM.Utility
         /// </summary>
         private static UInt32 CreateDownlevelFilterFlag(ObjectType allowedTypes)
         {
-            DSOP_DOWNLEVEL_FILTER filterFlags = (DSOP_DOWNLEVEL_FILTER)0;
+            DSOP_DOWNLEVEL_FILTER filterFlags = 0;
 
             if ((allowedTypes & ObjectType.Users) == ObjectType.Users)
                 filterFlags |= DSOP_DOWNLEVEL_FILTER.DSOP_DOWNLEVEL_FILTER_USERS;
@@ -528,7 +528,7 @@ namespace qualelia.CaptureCAM.Utility
         /// </summary>
         private static UInt32 CreateUplevelFilterFlag(ObjectType allowedTypes)
         {
-            DSOP_FILTER filterFlags = (DSOP_FILTER)0;
+            DSOP_FILTER filterFlags = 0;
 
             if ((allowedTypes & ObjectType.Users) == ObjectType.Users)
                 filterFlags |= DSOP_FILTER.DSOP_FILTER_USERS;

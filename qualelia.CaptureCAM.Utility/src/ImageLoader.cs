@@ -127,7 +127,7 @@ namespace qualelia.CaptureCAM.Utility
             IntPtr hBitmap = CreateDIBSection(hDC, ref bmi, 0, out rgbPtr, IntPtr.Zero, 0);
 
 
-            System.Drawing.Graphics gfx = System.Drawing.Graphics.FromImage((System.Drawing.Image)bmp);
+            System.Drawing.Graphics gfx = System.Drawing.Graphics.FromImage(bmp);
 
             IntPtr hdc = gfx.GetHdc();
             {

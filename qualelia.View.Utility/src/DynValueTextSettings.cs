@@ -30,7 +30,7 @@ namespace qualelia.View.Utility
         public override void Disable()
         {
             // The cast selects the string overload. DefaultValue is left as it is.
-            SetStatic((string)null);
+            SetStatic(null);
         }
 
         public virtual void SetStatic(string value)

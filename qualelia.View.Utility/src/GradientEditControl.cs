@@ -235,7 +235,7 @@ namespace qualelia.View.Utility
                         // Inverts the painting map: X relative to the bar's left edge, divided by
                         // its width. A result outside (0,1) leaves the peg where OnDragging last
                         // put it.
-                        float newLocation = (float)(location.X - gradientRect.X) / (float)(gradientRect.Width);
+                        float newLocation = (float)(location.X - gradientRect.X) / gradientRect.Width;
                         if ((newLocation > 0.0f) && (newLocation < 1.0f))
                         {
                             selectedPeg.Location = newLocation;
@@ -304,7 +304,7 @@ namespace qualelia.View.Utility
             // The cursor X is clamped to the client area first. Positions at or past the bar ends
             // are rejected, so a dragged peg never reaches 0 or 1. With the bar at X 6 and width
             // 188, X 100 gives 0.5.
-            float newLocation = (float)(Math.Min(Math.Max(e_x, ClientRectangle.Left), ClientRectangle.Right) - gradientRect.X) / (float)(gradientRect.Width);
+            float newLocation = (float)(Math.Min(Math.Max(e_x, ClientRectangle.Left), ClientRectangle.Right) - gradientRect.X) / gradientRect.Width;
             if ((newLocation > 0.0f) && (newLocation < 1.0f))
             {
                 selectedPeg.Location = newLocation;
@@ -339,7 +339,7 @@ namespace qualelia.View.Utility
                 // might be adding new colorstop
                 if ((location.X > gradientRect.X) && (location.X < gradientRect.Right))
                 {
-                    float newLocation = (float)(location.X - gradientRect.X) / (float)(gradientRect.Width);
+                    float newLocation = (float)(location.X - gradientRect.X) / gradientRect.Width;
                     if ((newLocation > 0.0f) && (newLocation < 1.0f))
                     {
                         // The new stop starts with the colour the gradient already has at that

@@ -301,8 +301,8 @@ namespace qualelia.View.Utility
     
             // Uniform scale by the smaller ratio. Example: source 200x100 into 100x100 gives 0.5,
             // drawn 100x50 and then aligned.
-            float nPercentW = ((float)destinationRectangle.Width/(float)sourceWidth);
-            float nPercentH = ((float)destinationRectangle.Height/(float)sourceHeight);
+            float nPercentW = ((float)destinationRectangle.Width/sourceWidth);
+            float nPercentH = ((float)destinationRectangle.Height/sourceHeight);
 
             float nPercent = Math.Min(nPercentW, nPercentH);
 

@@ -84,7 +84,7 @@ namespace qualelia.View.Utility
             if (!string.IsNullOrEmpty(Tooltip))
             {
                 // Shown just below the box for ten seconds.
-                this.toolTip1.Show(Tooltip, tbPass as IWin32Window, 0, tbPass.Height + 1, 10000);
+                this.toolTip1.Show(Tooltip, tbPass, 0, tbPass.Height + 1, 10000);
             }
         }
 

@@ -56,7 +56,7 @@ namespace qualelia.CaptureCAM.Utility.Controls
                     if (imgHeight > captionRect.Height)
                     {
                         //downscale image
-                        double scale = (double)captionRect.Height / (double)imgHeight;
+                        double scale = (double)captionRect.Height / imgHeight;
                         imgHeight = captionRect.Height;
                         imgWidth = (int)(imgWidth * scale);
                     }

@@ -48,7 +48,7 @@ namespace qualelia.CaptureCAM.Utility.Controls
             repColorPicker.StandardColors.Clear();
             for (int i = standard.Colors.Count - 1; i >= 0; --i)
             {
-                repColorPicker.StandardColors.InsertColor(Color.FromArgb((int)standard.Colors[i]));
+                repColorPicker.StandardColors.InsertColor(Color.FromArgb(standard.Colors[i]));
             }
 
             // bInitialized is set after the first UpdateItems, so that loading the initial palette
@@ -253,11 +253,11 @@ namespace qualelia.CaptureCAM.Utility.Controls
                     // Positions are rounded half up to whole degrees for display, so 12.5 shows as
                     // 13 and 12.4 as 12. Values below -0.5 round toward zero instead, because the
                     // cast truncates.
-                    needsRefresh |= ColorItems[i].Update(Color.FromArgb((int)list.Colors[j]), (int)(list.Positions[j] + 0.5));
+                    needsRefresh |= ColorItems[i].Update(Color.FromArgb(list.Colors[j]), (int)(list.Positions[j] + 0.5));
                 }
                 else
                 {
-                    ColorItems.Add(new ColorItem(Color.FromArgb((int)list.Colors[j]), (int)(list.Positions[j] + 0.5)));
+                    ColorItems.Add(new ColorItem(Color.FromArgb(list.Colors[j]), (int)(list.Positions[j] + 0.5)));
                     needsRefresh = true;
                 }
             }
@@ -325,7 +325,7 @@ namespace qualelia.CaptureCAM.Utility.Controls
             if (editItem == null) return;
 
             //Get new values
-            float newCode = (float)editItem.Code;
+            float newCode = editItem.Code;
 
             // An edited temperature outside the current Min..Max widens the range. With equal
             // spacing on, the stop is not moved; the whole range is stretched instead, and

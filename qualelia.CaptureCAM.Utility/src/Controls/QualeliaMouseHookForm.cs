@@ -97,7 +97,7 @@ namespace qualelia.CaptureCAM.Utility.Controls
                 }
                 else
                 {
-                    wp = (int)wParam.ToInt32();
+                    wp = wParam.ToInt32();
                 }
 
                 // it was ok and someone listens

@@ -93,7 +93,7 @@ namespace qualelia.CaptureCAM.Utility.Forms
         private DialogForm(string message, bool isYesNo, DialogImageList.DialogImages imageIndex)
             : this(
                 message, string.Empty, isYesNo ? Properties.Resources.Yes : Properties.Resources.DialogForm_OK_Default,
-                isYesNo ? Properties.Resources.No : string.Empty, (Exception) null, imageIndex)
+                isYesNo ? Properties.Resources.No : string.Empty, null, imageIndex)
         {
         }
 
