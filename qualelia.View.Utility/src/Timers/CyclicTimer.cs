@@ -19,7 +19,7 @@ namespace qualelia.View.Utility.Timers
 		private readonly HashSet<EventHandler> handlers;
 		private readonly int threadId;
 
-		public CyclicTimer(int interval = 100)
+		public CyclicTimer(int interval = DefaultInterval)
 		{
 			timer = new System.Windows.Forms.Timer();
 			timer.Interval = interval > 0 ? interval : DefaultInterval;

@@ -23,7 +23,7 @@ namespace qualelia.View.Utility.Timers
 		private readonly HashSet<EventHandler> handlers;
 		private readonly int threadId;
 
-		public OneShotTimer(int interval = 100)
+		public OneShotTimer(int interval = DefaultInterval)
 		{
 			timer = new System.Windows.Forms.Timer();
 			timer.Interval = interval > 0 ? interval : DefaultInterval;
