@@ -89,7 +89,7 @@ namespace qualelia.Tests
             ctx.Dispose();
         }
 
-        // Job 1: tray menu Start/Stop/Status; icon and tooltip follow the status.
+        // Tray menu Start/Stop/Status; icon and tooltip follow the status.
         [Fact]
         public void TrayMenuStartsStopsShowsAndIconFollows()
         {
@@ -131,7 +131,7 @@ namespace qualelia.Tests
             finally { stop.Dispose(); Close(ctx); }
         }
 
-        // Job 2: a taken port gives Error (label follows), Stop ends it.
+        // A taken port gives Error (label follows), Stop ends it.
         [Fact]
         public void StartOnATakenPortFailsAndStopEndsIt()
         {
@@ -153,7 +153,7 @@ namespace qualelia.Tests
             finally { taken.Stop(); Close(ctx); }
         }
 
-        // Job 3 (+ free-port choice): first run adds one camera; Add, edit, Apply saves; Remove saves;
+        // Free-port choice; first run adds one camera; Add, edit, Apply saves; Remove saves;
         // the next start reloads.
         [Fact]
         public void CamerasAddApplyRemoveAndReload()
@@ -211,7 +211,7 @@ namespace qualelia.Tests
             finally { closer.Dispose(); Close(ctx); }
         }
 
-        // Job 4: the control port changes and the service starts on it.
+        // The control port changes and the service starts on it.
         [Fact]
         public void ControlServiceMovesToTheStoredPort()
         {
@@ -228,7 +228,7 @@ namespace qualelia.Tests
             finally { Close(ctx); }
         }
 
-        // Job 5: the Autostart checkbox sets and clears the Run value.
+        // The Autostart checkbox sets and clears the Run value.
         [Fact]
         public void AutostartCheckboxSetsAndClearsRunValue()
         {
@@ -245,7 +245,7 @@ namespace qualelia.Tests
             finally { Close(ctx); }
         }
 
-        // Job 6 (+ PDA stats on connect/disconnect): Apply saves and starts the link; the grid lists
+        // PDA stats on connect/disconnect; Apply saves and starts the link; the grid lists
         // live connections with counters.
         [Fact]
         public void PdaApplyStartsLinkAndGridShowsConnections()
@@ -273,7 +273,7 @@ namespace qualelia.Tests
             finally { Close(ctx); }
         }
 
-        // Job 7: the log grid holds the program's entries; the file is written and backed up.
+        // The log grid holds the program's entries; the file is written and backed up.
         [Fact]
         public void LogIsShownWrittenAndBackedUp()
         {
@@ -292,7 +292,7 @@ namespace qualelia.Tests
             Assert.True(Directory.GetFiles(dir, HmiResources.AppName + "_*").Length > Math.Min(backups, 9));
         }
 
-        // Job 8: closing the window keeps it for the tray; Exit ends the context (Mono's DestroyHandle handled).
+        // Closing the window keeps it for the tray; Exit ends the context (Mono's DestroyHandle handled).
         [Fact]
         public void CloseHidesAndExitEndsContext()
         {
@@ -311,7 +311,7 @@ namespace qualelia.Tests
             Assert.Equal(ManagerStatus.Stopped, manager.Status);
         }
 
-        // Job 9: the uninstaller's isBusy = 1 makes the program exit.
+        // The uninstaller's isBusy = 1 makes the program exit.
         [Fact]
         public void UninstallBusyFlagExits()
         {
@@ -326,7 +326,7 @@ namespace qualelia.Tests
             finally { ctx.Dispose(); }
         }
 
-        // Job 10: the control service answers the support tool's own ScreenCam collector.
+        // The control service answers the support tool's own ScreenCam collector.
         [Fact]
         public void ControlServiceAnswersTheSupportTool()
         {
@@ -342,7 +342,7 @@ namespace qualelia.Tests
                 Assert.Null(client.GetFile("/etc/passwd"));
         }
 
-        // Job 11: an applied camera streams to a capture server; the manager goes to Recording.
+        // An applied camera streams to a capture server; the manager goes to Recording.
         [Fact]
         public void AppliedCameraStreamsAndManagerRecords()
         {
