@@ -110,6 +110,8 @@ namespace qualelia.Tests.ViewUtility
             a.CopyTo(b);
             Assert.Equal("copied", Assert.IsType<DynValueTextSettings>(b.Limit).DefaultText);
             Assert.False(new SampleSettings { Limit = new DynValueTextSettings(0, "other") }.HasEqualSettings(a));
+            // A clone through the base type keeps the text and its kind.
+            Assert.Equal("copied", Assert.IsType<DynValueTextSettings>(a.Limit.Clone()).DefaultText);
         }
     }
 

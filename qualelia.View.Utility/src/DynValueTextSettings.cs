@@ -72,7 +72,7 @@ namespace qualelia.View.Utility
             DefaultText = p.ReadProfileString(section, "Text", DefaultText);
         }
         
-        public DynValueTextSettings Clone()
+        public override DynValueSettings Clone()
         {
             return new DynValueTextSettings(DefaultValue, DefaultText){ChannelId = ChannelId};
         }

@@ -106,8 +106,7 @@ namespace qualelia.View.Utility.SettingSupport.Detail
 
 		public override void Visit(string key, ref DynValueSettings value)
 		{
-			// DynValueTextSettings.Clone hides the base Clone, so a text value is cloned as its own kind.
-			Settings[key] = value is DynValueTextSettings textSettings ? textSettings.Clone() : value.Clone();
+			Settings[key] = value.Clone();
 		}
 
 		public override void Visit(string key, ref UserString userString)
