@@ -113,6 +113,32 @@ namespace qualelia.Tests.ViewUtility
             // A clone through the base type keeps the text and its kind.
             Assert.Equal("copied", Assert.IsType<DynValueTextSettings>(a.Limit.Clone()).DefaultText);
         }
+
+        private class Outer : Settings
+        {
+            public SampleSettings Inner = new SampleSettings();
+            public override void VisitAll(Visitor visitor) => visitor.VisitSubSettings("Inner", Inner);
+        }
+
+        [Fact]
+        public void NestedSettingsAreSnapshottedCopiedAndCompared()
+        {
+            var live = new Outer();
+            var snapshot = new qualelia.View.Utility.SettingSupport.Detail.LoadVisitor();
+            live.VisitAll(snapshot);
+            live.Inner.Title = "edited";
+            live.VisitAll(new qualelia.View.Utility.SettingSupport.Detail.SaveVisitor(snapshot.Settings));
+            Assert.Equal("t", live.Inner.Title);
+
+            var copy = new Outer();
+            live.Inner.Count = 9;
+            live.CopyTo(copy);
+            Assert.Equal(9, copy.Inner.Count);
+            Assert.NotSame(live.Inner, copy.Inner);
+            Assert.True(copy.HasEqualSettings(live));
+            copy.Inner.Count = 1;
+            Assert.False(copy.HasEqualSettings(live));
+        }
     }
 
     public class ViewUtilityXmlHelperTests

@@ -71,10 +71,10 @@ namespace qualelia.View.Utility.SettingSupport
                     return false;
                 var o1 = d1[key1];
                 var o2 = d2[key2];
-                // Nested settings are compared recursively through their own visitors.
-                if (o1 is Settings s1 && o2 is Settings s2)
+                // Nested settings are compared recursively through their own dictionaries.
+                if (o1 is Dictionary<string, object> s1 && o2 is Dictionary<string, object> s2)
                 {
-                    if (!s1.HasEqualSettings(s2))
+                    if (!HasEqualSettings(s1, s2))
                         return false;
                 }
                 else if (o1 is List<Dictionary<string, object>> l1 && o2 is List<Dictionary<string, object>> l2)

@@ -137,9 +137,11 @@ namespace qualelia.View.Utility.SettingSupport.Detail
 
 		public override void VisitSubSettings(string key, Settings subSettings)
 		{
-			// Stored by reference, not copied; SaveVisitor copies its values out field by field
-			// when restoring.
-			Settings[key] = subSettings;
+			// Stored as its own nested dictionary, like a list element, so later edits to the live
+			// nested settings do not change the snapshot; SaveVisitor writes it back field by field.
+			var visitor = new LoadVisitor();
+			subSettings.VisitAll(visitor);
+			Settings[key] = visitor.Settings;
 		}
 
 		/// <summary>

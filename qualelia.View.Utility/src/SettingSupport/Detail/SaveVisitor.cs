@@ -155,12 +155,9 @@ namespace qualelia.View.Utility.SettingSupport.Detail
 		{
 			if (settings.TryGetValue(key, out var valueObj))
 			{
-				// The stored object is read into a fresh dictionary and then written into
-				// subSettings, so subSettings stays the live instance instead of being replaced.
-				var element = (Settings)valueObj;
-				var visitor = new LoadVisitor();
-				element.VisitAll(visitor);
-				var saveSettings = new SaveVisitor(visitor.Settings);
+				// The stored dictionary is written into subSettings, so subSettings stays the live
+				// instance instead of being replaced.
+				var saveSettings = new SaveVisitor((Dictionary<string, object>)valueObj);
 				subSettings.VisitAll(saveSettings);
 			}
 		}
