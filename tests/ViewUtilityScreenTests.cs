@@ -425,6 +425,17 @@ namespace qualelia.Tests.ViewUtility
         }
 
         [Fact]
+        public void DynValueEditFromAnItemClampsToItsRange()
+        {
+            using (var item = new RepositoryItemDynValueEdit { MinValue = 0, MaxValue = 100 })
+            using (var edit = item.CreateEditor())
+            {
+                edit.EditValue = new DynValueSettings(150);
+                Assert.Equal(100, ((DynValueSettings)edit.EditValue).DefaultValue);
+            }
+        }
+
+        [Fact]
         public void ViewComboListsTheTickedViews()
         {
             var views = new TestViews("Trend", "Table", "Gauge");

@@ -173,8 +173,11 @@ namespace qualelia.View.Utility
       // reconfigured and no second static node is added.
       channelTree = source.ChannelTree;
       ownsChannelTree = false;
+      treeFilter = source.treeFilter;
       MultiSource = source.MultiSource;
       DefaultValue = source.DefaultValue;
+      MinValue = source.MinValue;
+      MaxValue = source.MaxValue;
       UsePopupFormWidth = source.UsePopupFormWidth;
     }
 

@@ -201,6 +201,7 @@ namespace qualelia.View.Utility
             // second special node. The StaticId copied above stays the id of its existing node.
             channelTree = pieTextEdit.ChannelTree;
             ownsChannelTree = false;
+            treeFilter = pieTextEdit.treeFilter;
             // Must come after channelTree, because the setter pushes providers into the tree that
             // is current when it runs.
             MultiSource = pieTextEdit.MultiSource;
