@@ -324,7 +324,7 @@ namespace qualelia.Tests.ViewUtility
             var view = new GridView();
             view.OptionsSelection.MultiSelect = true;
             var grid = new GridControl { MainView = view, Dock = DockStyle.Fill };
-            view.Columns.Add(new GridColumn { FieldName = "Name", Visible = true });
+            view.Columns.Add(new GridColumn { FieldName = "Name", VisibleIndex = 0 });
             grid.DataSource = rows;
             form.Controls.Add(grid);
             var buttons = ButtonsForGridViewControl.AddButtonsRightOfGrid(view);
@@ -352,6 +352,40 @@ namespace qualelia.Tests.ViewUtility
                 Assert.Equal("ADBC", string.Concat(rows.Select(r => r.Name)));
                 Field<Button>(buttons, "btnDelete").PerformClick();
                 Assert.Equal("AD", string.Concat(rows.Select(r => r.Name)));
+            }
+        }
+
+        [Fact]
+        public void GridButtonsPasteLinesDownToTheLastRow()
+        {
+            var rows = Rows("ABCD");
+            using (var form = new Form())
+            {
+                var buttons = ShowGrid(form, rows).buttons;
+                Clipboard.SetDataObject(new DataObject("x\r\ny\r\nz\r\n"), true);
+                Field<Button>(buttons, "btnPaste").PerformClick();
+                Assert.Equal("ABxy", string.Concat(rows.Select(r => r.Name)));
+            }
+        }
+
+        [Fact]
+        public void GridButtonsTakeTheGridsPlaceAndComeBackAfterReadOnly()
+        {
+            using (var form = new Form())
+            {
+                var view = new GridView();
+                var grid = new GridControl { MainView = view, Dock = DockStyle.Fill };
+                form.Controls.Add(grid);
+                form.Controls.Add(new Panel { Dock = DockStyle.Top, Height = 40 });
+                form.Show();
+                Rectangle bounds = grid.Bounds;
+                var buttons = ButtonsForGridViewControl.AddButtonsRightOfGrid(view);
+                Assert.Equal(bounds, grid.Parent.Bounds);
+
+                buttons.ReadOnly = true;
+                Assert.False(Field<Button>(buttons, "btnPaste").Enabled);
+                buttons.ReadOnly = false;
+                Assert.True(Field<Button>(buttons, "btnPaste").Enabled);
             }
         }
 

@@ -56,9 +56,7 @@ namespace qualelia.View.Utility
             set
             {
                 if (bReadOnly == value) return;
-                // Once set, this only ever turns read-only on: assigning false when the value is
-                // already true returns early, and assigning false from true still stores true.
-                bReadOnly = true; // ReadOnly = true impedes clearing when leaving the view, otherwise we can't change the page!
+                bReadOnly = value; // ReadOnly = true impedes clearing when leaving the view, otherwise we can't change the page!
                 UpdateButtons();
             }
         }
@@ -113,12 +111,12 @@ namespace qualelia.View.Utility
             int height = gridControl.Height;
 
             int index = parent.Controls.IndexOf(gridControl);
-            // The panel is appended to the end of the parent's controls rather than inserted at
-            // the old index, so its z-order and dock order can differ from the grid's.
             parent.Controls.RemoveAt(index);
 
+            // The panel takes the grid's old index, so its z-order and dock order are the grid's.
             Panel panel = new Panel();
             parent.Controls.Add(panel);
+            parent.Controls.SetChildIndex(panel, index);
 
             panel.Dock = dock;
             panel.Anchor = anchor;
@@ -676,10 +674,12 @@ namespace qualelia.View.Utility
                             break; // break inner loop
                     }
                     if (bPasteAbort) break; // break while
+                    int previousRow = row;
                     gridView.MoveNext();
                     row = gridView.FocusedRowHandle;
-                    // Pasting stops at the last row unless the new-item row keeps receiving lines.
-                    if (row == DevExpress.XtraGrid.GridControl.InvalidRowHandle) break;
+                    // Pasting stops at the last row, where moving next leaves the focus, unless the
+                    // new-item row keeps receiving lines.
+                    if (row == DevExpress.XtraGrid.GridControl.InvalidRowHandle || (row == previousRow && !gridView.IsNewItemRow(row))) break;
                     line = stringReader.ReadLine();
                 }
 

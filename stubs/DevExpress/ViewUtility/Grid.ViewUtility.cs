@@ -523,7 +523,7 @@ namespace DevExpress.XtraGrid.Views.Grid
 
         public void MoveLast() => FocusedRowHandle = RowCount - 1;
 
-        /// <summary>Focuses the next row; past the last row the focus goes to the new-item row, if shown.</summary>
+        /// <summary>Focuses the next row; past the last row the focus goes to the new-item row, if shown, else it stays.</summary>
         public void MoveNext()
         {
             int next = FocusedRowHandle + 1;
@@ -531,8 +531,6 @@ namespace DevExpress.XtraGrid.Views.Grid
                 FocusedRowHandle = next;
             else if (ShowsNewItemRow)
                 SetFocusedRowHandleCore(GridControl.NewItemRowHandle);
-            else
-                SetFocusedRowHandleCore(GridControl.InvalidRowHandle);
         }
 
         public void MovePrev()
